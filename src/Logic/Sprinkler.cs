@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+
+using Quasar.Global;
+using Quasar.Extensions;
+using Quasar.Audios;
+using Quasar.ResourceManager;
+using Quasar.Particles;
+using Quasar.Meshes;
+using Quasar.Particles.EmmisionBehaviours;
+using Quasar;
+using Quasar.Realizables;
+using Quasar.GameUtils.Physics;
+using Inflamous;
+using Quasar.Dynamics;
+using Inflamous.Logic;
+using Inflamous.Particles.Behaviours;
+using Microsoft.Xna.Framework.Graphics;
+using Quasar.GameUtils.Particles;
+using Quasar.GameUtils.Particles.Effects;
+using Quasar.GameUtils;
+using FarseerPhysics.Dynamics.Contacts;
+using Quasar.Audios.Waves;
+using Microsoft.Xna.Framework.Audio;
+using Quasar.GameUtils.Template;
+
+using Quasar.Meshes.Exceptions;
+using Quasar.Meshes.Generators;
+using Quasar.Textures;
+using Quasar.Particles.Behaviours;
+using Quasar.GameUtils.Logic;
+
+using Quasar.GameUtils.Particles.Spawners;
+
+
+namespace Inflamous.Logic
+{
+    /// <summary>
+    /// Sprinkler that toggles on and off at random intervals until Disable is called. While on, it
+    /// puts out nearby victims' fires and wets the player.
+    /// </summary>
+    class Sprinkler
+    {
+        public delegate void SprinklerHandler(Sprinkler e);
+
+        public event SprinklerHandler OnDisable;
+
+        Stage stage;
+        Vector2 position;
+        int switchId;
+        bool enabled = true;
+        bool switchedOff;
+
+        long nextStatusChange;
+
+        public Sprinkler(Stage stage)
+        {
+            this.stage = stage;
+            // The first toggle comes 2400 to 5600 timer units after construction.
+            nextStatusChange = this.stage.Timer.TotalTime + ((long)(4000 * GameMath.Random.NextFloat(0.6f, 1.4f)));
+        }
+
+        public Stage Stage
+        {
+            get
+            {
+                return stage;
+            }
+        }
+
+        public Vector2 Position
+        {
+            get
+            {
+                return position;
+            }
+        }
+        public int SwitchId
+        {
+            get
+            {
+                return switchId;
+            }
+        }
+
+        /// <summary>
+        /// Until this is called, position is Vector2.Zero and the switch id is 0.
+        /// </summary>
+        public void Init(Vector2 position, int switchId)
+        {
+            this.switchId = switchId;
+            this.position = position;
+        }
+        public bool SwitchedOff
+        {
+            get
+            {
+                return switchedOff;
+            }
+        }
+        public bool Enabled
+        {
+            get
+            {
+                return enabled;
+            }
+        }
+
+        /// <summary>
+        /// This is permanent: switchedOff is never cleared, and Update returns at once afterwards.
+        /// OnDisable fires on every call.
+        /// </summary>
+        public void Disable()
+        {
+            enabled = false;
+            switchedOff = true;
+
+            if (OnDisable != null)
+            {
+                OnDisable(this);
+            }
+        }
+
+        public Vector3 WorldPosition
+        {
+            get
+            {
+                return stage.WorldPosition(Position);
+            }
+        }
+        public virtual void Dispose()
+        {
+
+        }
+
+        void ChangeStatus()
+        {
+            enabled = !enabled;
+            // After turning on, the sprinkler stays on for 2400 to 5600 units; after turning off,
+            // it stays off for 4800 to 11200.
+            nextStatusChange = this.stage.Timer.TotalTime + ((long)((enabled ? 4000 : 8000) * GameMath.Random.NextFloat(0.6f, 1.4f)));
+        }
+
+        public void Update()
+        {
+            if (switchedOff)
+            {
+                return;
+            }
+
+            // At most one toggle per update. The next change is timed from the current time, so a
+            // late update does not catch up on missed toggles.
+            if (this.Stage.Timer.TotalTime >= nextStatusChange)
+            {
+                ChangeStatus();
+            }
+
+            if (enabled)
+            {
+                // put out nearby flames
+                List<Entity> entities = stage.EntityHash.GetNearEntities(position, 1.5f);
+
+                foreach (Entity e in entities)
+                {
+                    Victim victim = e as Victim;
+
+                    // only innocents
+                    if (victim != null && !victim.IsDead && victim.IsOnFire && !victim.IsWind)
+                    {
+                        victim.ClearFire();
+                    }
+                }
+
+                // put out player's fire
+                if (Vector2.Distance(this.Stage.Player.Position, position) <= 1.5f)
+                {
+                    this.Stage.Player.SetIsWet();
+                }
+            }
+
+        }
+    }
+}
