@@ -43,6 +43,19 @@ namespace Inflamous
 
 
     /// <summary>
+    /// The section ids by the names the sections use.
+    /// </summary>
+    enum ESections
+    {
+        EXTRAS = ExtendedGameState.Extras,
+        SETTINGS = ExtendedGameState.Settings,
+        OTHERGAMES = ExtendedGameState.OtherGames,
+        HIGHSCORES = ExtendedGameState.HighScores,
+        CREDITS = ExtendedGameState.Credits
+    }
+
+
+    /// <summary>
     /// Identifiers for the game awards.
     /// </summary>
     static class GameAwards
@@ -112,6 +125,21 @@ namespace Inflamous
         /// the base constructor.
         /// </summary>
         public new const string ContainerName = "Inflamous";
+
+        /// <summary>
+        /// Section ids of the campaign's screens; the start screen is the main menu, 0.
+        /// </summary>
+        public enum Screens
+        {
+            Start = 0,
+            LoadStage = ExtendedGameState.Loading,
+            StageSelect = ExtendedGameState.StageSelect
+        }
+
+        public enum GameSections
+        {
+            MainMenu = 0
+        }
 
         /// <summary>
         /// Created lazily by AntialiasPass and shared across the whole game as a single static
@@ -304,7 +332,7 @@ namespace Inflamous
                 if (aaPass == null)
                 {
                     // The second argument, 4, is passed to the pass as given.
-                    aaPass = new AntialiasRenderPass(Global.Engine.BackBufferSize, 4);
+                    aaPass = new AntialiasRenderPass(Quasar.Global.Engine.BackBufferSize, 4);
                 }
 
                 return aaPass;

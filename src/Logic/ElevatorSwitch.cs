@@ -6,19 +6,13 @@ using FarseerPhysics.Collision;
 using FarseerPhysics.Factories;
 using FarseerPhysics.Common;
 using Quasar.Items;
-using Quasar.Items.Sprites;
 using Quasar.Particles;
 using Quasar.Particles.Emitters;
-using Quasar.Particles.Shapes;
 using Quasar.Effects;
-using Quasar.Keys;
 using Quasar.Audios;
-using Quasar.Input.Controls;
 using Quasar.Textures;
 using Quasar.Shaders;
 using Inflamous.Items.Game;
-using Inflamous.EventArgs;
-using Inflamous.GUI.Controls.Layout;
 
 namespace Inflamous.Logic
 {

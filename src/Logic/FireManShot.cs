@@ -6,7 +6,6 @@ using FarseerPhysics.Collision;
 using FarseerPhysics.Factories;
 using FarseerPhysics.Common;
 using Quasar.Particles;
-using Quasar.Scene;
 using Quasar.Textures;
 
 namespace Inflamous.Logic

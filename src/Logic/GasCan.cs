@@ -6,15 +6,10 @@ using FarseerPhysics.Collision;
 using FarseerPhysics.Factories;
 using FarseerPhysics.Common;
 using Quasar.Items;
-using Quasar.Items.Sprites;
 using Quasar.Particles;
 using Quasar.Particles.Emitters;
-using Quasar.Particles.Shapes;
-using Quasar.Constraints;
 using Quasar.Effects;
-using Quasar.Keys;
 using Quasar.Audios;
-using Quasar.Input.Controls;
 
 namespace Inflamous.Logic
 {

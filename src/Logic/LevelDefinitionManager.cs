@@ -3,7 +3,6 @@ using System.Xml.Linq;
 using System.Collections.Generic;
 using System.IO;
 
-using Quasar.Logic.Log;
 using Quasar.Global;
 using Quasar.ContentPipeline;
 #endregion

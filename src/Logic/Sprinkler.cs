@@ -3,35 +3,21 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 
 using Quasar.Global;
-using Quasar.Extensions;
 using Quasar.Audios;
-using Quasar.ResourceManager;
 using Quasar.Particles;
 using Quasar.Meshes;
-using Quasar.Particles.EmmisionBehaviours;
 using Quasar;
-using Quasar.Realizables;
-using Quasar.GameUtils.Physics;
 using Inflamous;
-using Quasar.Dynamics;
 using Inflamous.Logic;
-using Inflamous.Particles.Behaviours;
 using Microsoft.Xna.Framework.Graphics;
-using Quasar.GameUtils.Particles;
-using Quasar.GameUtils.Particles.Effects;
 using Quasar.GameUtils;
 using FarseerPhysics.Dynamics.Contacts;
-using Quasar.Audios.Waves;
 using Microsoft.Xna.Framework.Audio;
 using Quasar.GameUtils.Template;
 
-using Quasar.Meshes.Exceptions;
-using Quasar.Meshes.Generators;
 using Quasar.Textures;
-using Quasar.Particles.Behaviours;
 using Quasar.GameUtils.Logic;
 
-using Quasar.GameUtils.Particles.Spawners;
 
 
 namespace Inflamous.Logic

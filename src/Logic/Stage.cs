@@ -18,7 +18,7 @@ namespace Inflamous.Logic {
 	class Stage : IStage, System.IDisposable, ICreator<FiremanShot>, ICreator<Victim> {
 		const long STAGE_START_COUNTDOWN = 15000; //ms
 
-		private StageState state = StageState.Waiting;
+		private StageState state = StageState.Created;
 		private World world;
 
 		public delegate void StageHandler( Stage s );

@@ -10,34 +10,20 @@ using Quasar;
 using Quasar.Particles;
 using Quasar.Elements;
 using Quasar.Items._2D;
-using Quasar.Items._2D.Collisions;
-using Quasar.Simulation;
 using Quasar.Global;
 using Quasar.GameUtils;
-using Quasar.GameUtils.Simulation;
 using Quasar.GameUtils.Game;
 using Quasar.GameUtils.Meshes;
 using Quasar.GameUtils.Sections;
 using Quasar.GameUtils.Logic;
 using Quasar.GameUtils.Logic.Mode;
-using Quasar.GameUtils.Simulation.Joints;
 using Quasar.Textures;
 using Quasar.ContentPipeline;
 
-using Inflamous.Simulation;
 using Inflamous.Items;
-using Inflamous.Items.Game.Characters;
-using Inflamous.Items.Game.Characters.CharacterDispatchers;
-using Inflamous.Items.Game.Characters.CharacterDispatchers.GamepadDispatchers;
-using Inflamous.Globals;
 using Inflamous.Logic;
 using Inflamous.Logic.Mode;
-using Inflamous.Logic.Killzones;
 using Microsoft.Xna.Framework;
-using Inflamous.Logic.Mode.Training;
-using Inflamous.Particles;
-using Quasar.Cols;
-using Quasar.Mathematics;
 
 
 namespace Inflamous.Logic

@@ -6,15 +6,11 @@ using Quasar;
 using Quasar.Global;
 using Quasar.GUI;
 using Quasar.GameUtils;
-using Quasar.Mathematics;
 using Quasar.Meshes;
 using Quasar.Meshes.Text;
-using Quasar.Sounds;
-using Quasar.Items._3D;
 using Quasar.Scenes;
 using Quasar.Shaders;
 
-using Inflamous.Globals;
 using Inflamous.Logic;
 
 namespace Inflamous.Scenes

@@ -2,7 +2,6 @@ using Quasar.Elements;
 using Quasar.Scenes;
 using Quasar.Elements.Cameras;
 using Inflamous.Logic;
-using Inflamous.Globals;
 using Inflamous.Items.Game.HUD;
 using Quasar.GUI.Controls.GroupControls;
 using Quasar.GameUtils.Scores;

@@ -1,22 +1,16 @@
 using System;
 using Microsoft.Xna.Framework;
-using Quasar.Entities;
 using Quasar.Scenes;
 using Quasar.Global;
 using Quasar.Items;
 using Microsoft.Xna.Framework.Graphics;
 using Quasar.Materials;
-using Quasar.Lights;
 using Quasar.Shaders;
-using Quasar.Buffer;
 using Quasar.Effects;
 using Quasar.Textures;
 using Quasar.Particles;
 using Quasar.Particles.Emitters;
-using Quasar.Particles.Shapes;
 using Quasar.Xml;
-using Quasar.Geometry;
-using Quasar.Keys;
 
 namespace Inflamous.Scenes
 {

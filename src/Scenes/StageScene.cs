@@ -6,7 +6,7 @@ using Quasar.Xml;
 using Microsoft.Xna.Framework.Input;
 using Inflamous.Items.Game;
 using Inflamous.Logic;
-using Inflamous.Logic.LevelDefinition;
+using static Inflamous.Logic.LevelDefinition;
 using Quasar.Particles;
 using Microsoft.Xna.Framework.Graphics;
 using Inflamous.Items;

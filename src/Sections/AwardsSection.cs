@@ -5,7 +5,6 @@ using Quasar.GUI.Controls;
 using Quasar.GUI.Controls.GroupControls;
 using Quasar.Language;
 using Quasar.Input;
-using Quasar.GUI.Controls.GroupControls.Texts;
 using Quasar.Global;
 using Quasar.GameUtils.Sections;
 using Microsoft.Xna.Framework.GamerServices;

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Quasar;
 using Quasar.Global;
-using Quasar.Global.Theming;
 using Quasar.Shaders;
 using Quasar.Textures;
 using Quasar.GameUtils;
@@ -23,17 +22,9 @@ using Quasar.GUI.Controls;
 
 using Inflamous.Logic;
 using Inflamous.Logic.Mode;
-using Inflamous.Logic.Mode.Training;
 using Inflamous.Logic.Mode.Campaign;
-using Inflamous.Simulation;
-using Inflamous.Additional;
-using Inflamous.Globals;
 using Inflamous.Items;
-using Inflamous.Items.Game.Characters;
-using Inflamous.Items.Game.Characters.CharacterDispatchers;
-using Inflamous.Items.Game.Characters.CharacterDispatchers.GamepadDispatchers;
 using Inflamous.Items.Game.HUD;
-using Inflamous.Particles;
 using Quasar.Language;
 using Inflamous.Template;
 

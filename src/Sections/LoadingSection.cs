@@ -13,7 +13,6 @@ using Quasar.Shaders;
 using Quasar.Textures;
 using Quasar.Render.Passes;
 using Quasar.Render;
-using Quasar.GameUtils.Render;
 using Quasar.Scenes;
 using Inflamous.Scenes;
 using Quasar.GameUtils.Logic.Mode;

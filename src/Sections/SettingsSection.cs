@@ -6,17 +6,12 @@ using Quasar.GUI;
 using Quasar.GUI.Controls;
 using Quasar.GUI.Controls.GroupControls;
 using Quasar.Global;
-using Quasar.Keys;
 using Quasar.Language;
-using Quasar.Entities.Items;
-using Quasar.Input.Controls;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
 using Quasar.Input;
 using Inflamous.Config;
-using Inflamous.UserData;
-using Quasar.GUI.Controls.Completes;
 using Microsoft.Xna.Framework.GamerServices;
 
 namespace Inflamous.Sections

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Quasar;
 using Quasar.GameUtils.Sections;
 using Quasar.Global;
 using Quasar.GUI;
@@ -14,15 +15,10 @@ using Inflamous.Scenes;
 using Quasar.GUI.Controls.GroupControls;
 using Quasar.GUI.Controls;
 using Quasar.Input;
-using Quasar.GameUtils.Logic.Save;
-using Microsoft.Xna.Framework.Storage;
 using Quasar.GameUtils.Audio;
 using Quasar.GameUtils.Awards;
 using Microsoft.Xna.Framework.GamerServices;
 using Quasar.Language;
-using Quasar.GameUtils.Physics;
-using Quasar.GUI.Environment;
-using Quasar.GUI.Controls.AutoControls;
 
 namespace Inflamous.Sections
 {

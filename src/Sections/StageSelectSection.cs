@@ -17,10 +17,8 @@ using Microsoft.Xna.Framework.GamerServices;
 using Quasar.GameUtils.Sections;
 using Inflamous.Scenes;
 using Quasar.Scenes;
-using Quasar.Render.PostProcess;
 using Quasar.Render.Passes;
 using Quasar.Shaders;
-using Quasar.GameUtils.Render;
 using Quasar.Render;
 using Quasar.Language;
 

@@ -16,7 +16,6 @@ using Quasar.GameUtils.Template;
 using Quasar.GameUtils.Template.Controls;
 using Quasar.GameUtils.Scores;
 
-using Quasar.Global.Theming;
 using Quasar.Meshes;
 using Quasar.GUI;
 using Quasar.Items._2D;
@@ -25,17 +24,9 @@ using Quasar.GUI.Controls;
 
 using Inflamous.Logic;
 using Inflamous.Logic.Mode;
-using Inflamous.Logic.Mode.Training;
 using Inflamous.Logic.Mode.Campaign;
-using Inflamous.Simulation;
-using Inflamous.Additional;
-using Inflamous.Globals;
 using Inflamous.Items;
-using Inflamous.Items.Game.Characters;
-using Inflamous.Items.Game.Characters.CharacterDispatchers;
-using Inflamous.Items.Game.Characters.CharacterDispatchers.GamepadDispatchers;
 using Inflamous.Items.Game.HUD;
-using Inflamous.Particles;
 
 using Inflamous.Template;
 using Quasar.Language;

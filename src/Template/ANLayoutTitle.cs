@@ -3,20 +3,18 @@ using Microsoft.Xna.Framework.Graphics;
 using Quasar;
 using Quasar.Elements;
 using Quasar.Elements.Cameras;
-using Quasar.Mathematics;
 using Quasar.Meshes.Text;
 using Quasar.GUI.Controls;
 using Quasar.Shaders;
 using Quasar.Meshes;
 using Quasar.Items._2D;
-using Quasar.Material;
 using Quasar.Scenes;
 using Quasar.Particles;
 using Quasar.GUI;
 using Quasar.GUI.Elements;
 using Quasar.GameUtils.Template;
 using Quasar.Global;
-using Quasar.Global.Timer;
+using static Quasar.Global.Timer;
 using Quasar.GameUtils;
 
 namespace Inflamous.Template

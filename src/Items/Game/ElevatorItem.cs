@@ -1,14 +1,12 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Quasar;
 using Quasar.Global;
-using Inflamous.MathHepers;
 using Quasar.Particles;
 using Quasar.Render.Passes;
-using Quasar.Render.PostProcess;
 using Quasar.Scenes;
 using Inflamous.Scenes;
 using Quasar.Shaders;
-using Quasar.Skinned;
 using Quasar.Meshes;
 using Quasar.Render;
 using Quasar.Textures;

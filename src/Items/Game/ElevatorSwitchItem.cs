@@ -7,14 +7,10 @@ using FarseerPhysics.Collision;
 using FarseerPhysics.Factories;
 using FarseerPhysics.Common;
 using Quasar.Items;
-using Quasar.Items.Sprites;
 using Quasar.Particles;
 using Quasar.Particles.Emitters;
-using Quasar.Particles.Shapes;
 using Quasar.Effects;
-using Quasar.Keys;
 using Quasar.Audios;
-using Quasar.Input.Controls;
 using Inflamous.Logic;
 
 namespace Inflamous.Items.Game

@@ -4,7 +4,6 @@ using Quasar;
 using Quasar.Meshes;
 using Microsoft.Xna.Framework;
 using Quasar.Audios;
-using Inflamous.Items._3D;
 using Quasar.Particles;
 using Quasar.Items._2D;
 using Rectangle = Quasar.Items._2D.Rectangle;

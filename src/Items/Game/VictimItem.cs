@@ -3,15 +3,12 @@ using Inflamous.Scores;
 using Quasar;
 using Quasar.Global;
 using Quasar.GUI.Elements;
-using Quasar.GUI.Items;
 using Quasar.Items;
 using Quasar.Items._2D;
 using Quasar.Meshes;
-using Quasar.Meshes._2D;
 using Quasar.Meshes.Text;
 using Quasar.Particles;
 using Quasar.Shaders;
-using Quasar.Sound;
 using Microsoft.Xna.Framework;
 using Quasar.Textures;
 

@@ -4,11 +4,8 @@ namespace Inflamous.Template.Controls
     using Microsoft.Xna.Framework.Graphics;
     using Quasar.Render;
     using Quasar.Meshes.Text;
-    using Quasar.Tasks;
-    using Quasar.Animations;
     using Quasar.GUI;
     using Quasar;
-    using Quasar.Utils;
 
     /// Struct containing gamertag and score meshes
     struct HighScoreEntry

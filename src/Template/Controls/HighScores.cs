@@ -11,11 +11,9 @@ using Quasar.Input;
 using Inflamous.Scores;
 using Microsoft.Xna.Framework;
 using System.Xml.Linq;
-using Quasar.GlowingText;
 using Quasar.GameUtils.Player;
 using Quasar.Render;
 using Microsoft.Xna.Framework.GamerServices;
-using Quasar.Cliffs;
 
 namespace Inflamous.Template.Controls
 {

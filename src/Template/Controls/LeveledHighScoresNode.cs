@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quasar;
 using Quasar.Elements;
-using Quasar.Mathematics;
 using Quasar.GUI;
 using Quasar.GUI.Elements;
 
@@ -12,14 +11,12 @@ using Quasar.GameUtils.Template;
 using Quasar.GameUtils.Scores;
 
 using Quasar.Global;
-using Quasar.Global.InputPolling;
 
 using Quasar.Language;
 using Quasar.Meshes;
 
 using Quasar.Meshes.Text;
 
-using Quasar.Global.Theming;
 
 using Quasar.GameUtils.Logic;
 using Quasar.GameUtils.Logic.Mode;

@@ -3,11 +3,9 @@ using System.Linq;
 using System.Xml.Linq;
 
 using Quasar.GUI;
-using Quasar.GUI.Renderers;
 using Quasar.GUI.Elements;
 using Quasar.GUI.Controls;
 using Quasar.GUI.Controls.GroupControls;
-using Quasar.GUI.Renderers.GroupRenderers;
 
 using Quasar.GameUtils.Template;
 using Quasar.GameUtils.Logic;

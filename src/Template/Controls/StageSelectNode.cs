@@ -11,7 +11,6 @@ using Quasar.Language;
 using Quasar.GameUtils.Logic.Mode;
 using Quasar.GameUtils.Template;
 using Quasar.GameUtils.Meshes;
-using Quasar.Scores;
 using Quasar.GameUtils.Player;
 using Quasar.GameUtils.Scores;
 using Inflamous.Scores;

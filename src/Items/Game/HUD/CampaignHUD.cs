@@ -2,7 +2,6 @@ using Quasar;
 using Microsoft.Xna.Framework;
 
 using Inflamous.Logic;
-using Inflamous.Renderers;
 using Microsoft.Xna.Framework.Graphics;
 using Quasar.Textures;
 using Quasar.Meshes;
@@ -11,9 +10,6 @@ using Quasar.Audios;
 using Quasar.GameUtils.Audio;
 using Quasar.GameUtils.Template;
 using Quasar.Language;
-using Quasar.ResourceManager;
-using Quasar.Extensions;
-using Quasar.Audios.Waves;
 using Quasar.GameUtils.Meshes;
 using Microsoft.Xna.Framework.Audio;
 using Quasar.Elements.Cameras;

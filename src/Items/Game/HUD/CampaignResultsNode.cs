@@ -5,20 +5,14 @@ using Quasar.GUI.Controls;
 using Quasar.Meshes.Text;
 using Quasar.Global;
 using Quasar.Textures;
-using Quasar.SceneSystem;
 using Quasar.Audios;
-using Quasar.Global.Primitives;
-using Quasar.Extensions;
 using Quasar.Input;
 using Quasar.Language;
 using Inflamous.Scenes;
 using Microsoft.Xna.Framework.Audio;
 using Quasar.GameUtils.Template;
-using Quasar.GameUtils.Presentation;
 using Quasar.GameUtils.Meshes;
 using Microsoft.Xna.Framework.Graphics;
-using Quasar.GameUtils.Meshes.ScoreChart;
-using Quasar.Scores;
 using Inflamous.Logic.Mode.Campaign;
 using Quasar.GameUtils.Logic.Mode;
 
@@ -81,7 +75,7 @@ namespace Inflamous.Items.Game.HUD
             #region World ranking
             // This reuses the title variable for the ranking label. The elapsed-time title was
             // already added as a mesh, so reassigning the variable keeps both labels.
-            if (GameManager.GameMode == (int)CampaignGameData.EGameMode.Campaign)
+            if (GameManager.GameMode == (int)Logic.Mode.GameMode.CampaignSolo)
             {
                 CampaignGameData game = GameManager.CurrentGame as CampaignGameData;
 
@@ -99,7 +93,7 @@ namespace Inflamous.Items.Game.HUD
             scoreChartItem.addMesh(elapsedTime);
 
             #region World Ranking
-            if (GameManager.GameMode == (int)CampaignGameData.EGameMode.Campaign)
+            if (GameManager.GameMode == (int)Logic.Mode.GameMode.CampaignSolo)
             {
                 CampaignGameData game = GameManager.CurrentGame as CampaignGameData;
 
@@ -124,7 +118,7 @@ namespace Inflamous.Items.Game.HUD
             scoreChartItem.Visible = false;
 
             #region Game Over audio
-            if (GameManager.GameMode == (int)CampaignGameData.EGameMode.Campaign)
+            if (GameManager.GameMode == (int)Logic.Mode.GameMode.CampaignSolo)
             {
                 CampaignGameData g = GameManager.CurrentGame as CampaignGameData;
 
@@ -163,7 +157,7 @@ namespace Inflamous.Items.Game.HUD
             gameOverSplat.Text = LanguageExtender.Translate(game.WonLevel ? "LEVEL_COMPLETE" : "LEVEL_FAILED");
             gameOverSplat.DoSplat();
 
-            GameConfiguration config = GameManager.CurrentConfig;
+            GameConfig config = GameManager.CurrentConfig;
 
             // The division by 1000 turns the timer difference into seconds, and a negative result
             // is clamped to 0. For example, 125000 becomes 125 s and shows as "02:05". Minutes are
@@ -196,7 +190,7 @@ namespace Inflamous.Items.Game.HUD
             // Each legend must list the same buttons DoUpdate handles. A win uses A continue, B
             // exit, X retry; a loss uses A retry, B exit. Y (notify friends) appears and works
             // only in campaign mode.
-            if (GameManager.GameMode == (int)CampaignGameData.EGameMode.Campaign)
+            if (GameManager.GameMode == (int)Logic.Mode.GameMode.CampaignSolo)
             {
                 if (game.WonLevel)
                 {
@@ -275,7 +269,7 @@ namespace Inflamous.Items.Game.HUD
 
                     CampaignGameData game = GameManager.CurrentGame as CampaignGameData;
                     bool won = game.WonLevel;
-                    GameConfiguration config = GameManager.CurrentConfig;
+                    GameConfig config = GameManager.CurrentConfig;
 
                     // This restores the legend, which is kept at alpha 0 during the delay.
                     buttonsText.Diffuse = Vector3.One;
@@ -320,7 +314,7 @@ namespace Inflamous.Items.Game.HUD
                         }
 
                         #region Notify friends
-                        if (GameManager.GameMode == (int)CampaignGameData.EGameMode.Campaign)
+                        if (GameManager.GameMode == (int)Logic.Mode.GameMode.CampaignSolo)
                         {
                             PlayerIndex index = PlayerIndex.One;
                             // The index is passed by ref and receives the player who pressed Y;

@@ -1,7 +1,7 @@
 using Inflamous.Logic;
 using Inflamous.Logic.Mode.Campaign;
 using Inflamous.Scores;
-using Quasar.Elements.Timed;
+using Quasar;
 using Quasar.Global;
 using Quasar.GUI;
 using Quasar.Input;
@@ -14,7 +14,6 @@ using Inflamous.Template;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
-using Quasar.GameUtils.Effects;
 using Quasar.GameUtils.Logic.Mode;
 using Quasar.Elements.Cameras;
 

@@ -5,6 +5,7 @@ using Quasar;
 using Quasar.GameUtils.Stats;
 using Quasar.GameUtils.Awards;
 using Inflamous.Logic.Mode.Campaign;
+using Inflamous.Logic.Mode.Campaign.Solo;
 using Microsoft.Xna.Framework.GamerServices;
 using Inflamous.Config;
 using Quasar.GameUtils.Logic;
@@ -234,7 +235,7 @@ namespace Inflamous.Logic.Mode.Campaign
                 Inflamous.Config.GameConfig.SaveConfig();
             }
 
-            if (persistentData.Config.GameMode == Mode.GameMode.Solo)
+            if (persistentData.Config.GameMode == Mode.GameMode.CampaignSolo)
             {
                 // A Solo game mode is assumed to come with a SoloGameConfig; the score uses
                 // elapsed time and level.

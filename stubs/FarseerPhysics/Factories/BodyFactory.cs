@@ -1,0 +1,20 @@
+// Stand-in for the FarseerPhysics library, written for the game's calls.
+using System;
+using Microsoft.Xna.Framework;
+using FarseerPhysics.Dynamics;
+
+namespace FarseerPhysics.Factories
+{
+    public static class BodyFactory
+    {
+        public static Body CreateBody(World world)
+        {
+            return new Body(world, Vector2.Zero);
+        }
+
+        public static Body CreateBody(World world, Vector2 position)
+        {
+            return new Body(world, position);
+        }
+    }
+}
