@@ -20,12 +20,19 @@ namespace Inflamous.Tests
             return Path.Combine(Path.GetTempPath(), "inflamous-tests", Guid.NewGuid().ToString("N"));
         }
 
-        public static string Play(string storage, params string[] commands)
+        /// <summary>
+        /// What a new process would start with: the once-a-run notice and no scores in memory.
+        /// </summary>
+        public static void NewProcess(string storage)
         {
             StorageManager.Root = storage;
-            // What a new process would start with: the once-a-run notice and no scores in memory.
             typeof(Sections.MainMenuSection).GetField("shownTrialMessage", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             typeof(Scores.GameP2PScoreManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        public static string Play(string storage, params string[] commands)
+        {
+            NewProcess(storage);
             StringWriter output = new StringWriter();
             new XNAGame(1280, 720, true, true, true).Run(new InflamousGame(), new StringReader(string.Join("\n", commands)), output);
             return output.ToString();

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Quasar.GameUtils.Storage;
 using Xunit;
 
 namespace Inflamous.Tests
@@ -10,7 +9,7 @@ namespace Inflamous.Tests
         [Fact]
         public void ProgramStartsAtTheMainMenuWithTheTrialNotice()
         {
-            StorageManager.Root = GameRun.NewStorage();
+            GameRun.NewProcess(GameRun.NewStorage());
             TextReader input = Console.In;
             TextWriter output = Console.Out;
             StringWriter screen = new StringWriter();
