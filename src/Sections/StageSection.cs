@@ -271,7 +271,8 @@ namespace Inflamous.Sections
                     }
                     else
                     {
-                        ((BaseGame)Engine.Game).NextGameSectionId = (int)InflamousGame.GameSections.MainMenu;
+                        GameManager.StartGame();
+                        ((BaseGame)Engine.Game).NextGameSectionId = (int)InflamousGame.Screens.LoadStage;
                     }
                     break;                
             }

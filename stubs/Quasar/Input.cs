@@ -10,7 +10,7 @@ namespace Quasar.Input
 {
     public class Gamepad
     {
-        static readonly Gamepad[] pads = { new Gamepad(), new Gamepad(), new Gamepad(), new Gamepad() };
+        static readonly Gamepad[] pads = { new Gamepad { Connected = true }, new Gamepad(), new Gamepad(), new Gamepad() };
         static float deadZone;
 
         readonly HashSet<Buttons> down = new HashSet<Buttons>();
@@ -31,10 +31,7 @@ namespace Quasar.Input
         /// <summary>
         /// Only pad One is plugged in.
         /// </summary>
-        public bool Connected
-        {
-            get { return this == pads[0]; }
-        }
+        public bool Connected { get; internal set; }
 
         /// <summary>
         /// The left stick, (0, 0) inside the dead zone.
@@ -80,6 +77,7 @@ namespace Quasar.Input
                 pad.down.Clear();
                 pad.wasDown.Clear();
                 pad.LeftStick = Vector2.Zero;
+                pad.Connected = pad == pads[0];
             }
         }
     }

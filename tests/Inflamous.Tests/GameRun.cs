@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Quasar.GameUtils.Storage;
@@ -30,12 +31,50 @@ namespace Inflamous.Tests
             typeof(Scores.GameP2PScoreManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
-        public static string Play(string storage, params string[] commands)
+        /// <summary>
+        /// Types the commands (strings); an Action among them runs between two commands.
+        /// </summary>
+        public static string Play(string storage, params object[] commands)
         {
             NewProcess(storage);
             StringWriter output = new StringWriter();
-            new XNAGame(1280, 720, true, true, true).Run(new InflamousGame(), new StringReader(string.Join("\n", commands)), output);
+            new XNAGame(1280, 720, true, true, true).Run(new InflamousGame(), new Commands(commands), output);
             return output.ToString();
+        }
+
+        /// <summary>
+        /// A config.xml as the game saves it, with the given highest unlocked level.
+        /// </summary>
+        public static string WithUnlockedLevels(int level)
+        {
+            string storage = NewStorage();
+            Directory.CreateDirectory(Path.Combine(storage, "Inflamous"));
+            File.WriteAllText(Path.Combine(storage, "Inflamous", "config.xml"),
+                "<Config><General><CampaignMaxLevel>" + level + "</CampaignMaxLevel></General></Config>");
+            return storage;
+        }
+
+        class Commands : TextReader
+        {
+            readonly Queue<object> commands;
+
+            public Commands(object[] commands)
+            {
+                this.commands = new Queue<object>(commands);
+            }
+
+            public override string ReadLine()
+            {
+                while (commands.Count > 0)
+                {
+                    object next = commands.Dequeue();
+                    if (next is Action action)
+                        action();
+                    else
+                        return (string)next;
+                }
+                return null;
+            }
         }
 
         /// <summary>
