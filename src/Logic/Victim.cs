@@ -120,8 +120,9 @@ namespace Inflamous.Logic
 
 		public override void Release()
 		{
-			// OnClearFire and OnFiremanShoot are not cleared here and stay attached across reuse.
 			OnSetFire = null;
+			OnClearFire = null;
+			OnFiremanShoot = null;
 			OnDeath = null;
 			id = 0;
 			base.Release();

@@ -1,11 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
-using Inflamous.Logic;
-using Inflamous.Logic.Mode.Campaign;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
-using Quasar.GameUtils.Logic.Mode;
 using Quasar.Input;
 using Xunit;
 
@@ -16,19 +13,6 @@ namespace Inflamous.Tests
         static readonly string[] ToLevel = { "A", "A", "A", "wait 1" };
         static readonly string[] TenA = Enumerable.Repeat("A", 10).ToArray();
         static readonly string[] BurnLevel1 = { "stick 1 0", "wait 60", "stick 0 0", "X", "wait 250" };
-
-        /// <summary>
-        /// Wins the stage being played at once, through the game's own rules: every elevator and
-        /// sprinkler off, then every victim set on fire.
-        /// </summary>
-        static readonly Action WinStage = () =>
-        {
-            Stage stage = ((CampaignGameData)GameManager.CurrentGame).Stage;
-            stage.Elevators.ForEach(e => e.Disable());
-            stage.Sprinklers.ForEach(s => s.Disable());
-            foreach (Victim v in stage.Victims.ToArray())
-                v.SetOnFire(v.Position);
-        };
 
         [Fact]
         public void StageSelectListsTheLevelsUpToTheHighestUnlocked()
@@ -88,7 +72,7 @@ namespace Inflamous.Tests
             string output = GameRun.Play(GameRun.NewStorage(), [.. ToLevel, .. TenA, "stick 1 0", "wait 60", "stick 0 0", "X", "wait 60", "show", "wait 190", "show", "A", "wait 1", "show"]);
 
             string[] screens = output.Split("== StageSection ==");
-            Assert.EndsWith("Level complete!\n", screens[1]);
+            Assert.EndsWith("Level complete!\n* Award unlocked: First blood\n", screens[1]);
             Assert.EndsWith("Level complete!\nTime\nWorld ranking\n00:01\nTrial mode\n(A) Continue  (B) Exit  (X) Retry  (Y) Tell friends\n", screens[2]);
             Assert.Contains("Two groups this time.", screens[3]);
         }
@@ -107,14 +91,14 @@ namespace Inflamous.Tests
         [Fact]
         public void WinningTheLastLevelOpensStageSelectWithTheCongratulations()
         {
-            string trial = GameRun.Last(GameRun.Play(GameRun.WithUnlockedLevels(10), [.. ToLevel, .. TenA, WinStage, "wait 250", "A", "show"]));
+            string trial = GameRun.Last(GameRun.Play(GameRun.WithUnlockedLevels(10), [.. ToLevel, .. TenA, GameRun.WinStage, "wait 250", "A", "show"]));
             Assert.Equal("== StageSelectSection ==\nStage select\n  Level: < 10 \n    Level 10\n    Best time\n    0.01\n    World position\n    1st\n"
                 + "[Congratulations!]\nYou have finished the trial levels. Unlock the full game to play 40 more.\n> OK\n", trial);
 
             Guide.SimulateTrialMode = false;
             try
             {
-                string full = GameRun.Last(GameRun.Play(GameRun.WithUnlockedLevels(50), [.. ToLevel[1..], .. TenA, WinStage, "wait 250", "A", "show"]));
+                string full = GameRun.Last(GameRun.Play(GameRun.WithUnlockedLevels(50), [.. ToLevel[1..], .. TenA, GameRun.WinStage, "wait 250", "A", "show"]));
                 Assert.Contains("Level 50\n", full);
                 Assert.EndsWith("[Congratulations!]\nYou burned down every floor. Well done!\n> OK\n", full);
             }

@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Inflamous.Logic;
+using Inflamous.Logic.Mode.Campaign;
+using Quasar.GameUtils.Logic.Mode;
 using Quasar.GameUtils.Storage;
 using Quasar.Global;
 using Xunit;
@@ -41,6 +44,19 @@ namespace Inflamous.Tests
             new XNAGame(1280, 720, true, true, true).Run(new InflamousGame(), new Commands(commands), output);
             return output.ToString();
         }
+
+        /// <summary>
+        /// Wins the stage being played at once, through the game's own rules: every elevator and
+        /// sprinkler off, then every victim set on fire.
+        /// </summary>
+        public static readonly Action WinStage = () =>
+        {
+            Stage stage = ((CampaignGameData)GameManager.CurrentGame).Stage;
+            stage.Elevators.ForEach(e => e.Disable());
+            stage.Sprinklers.ForEach(s => s.Disable());
+            foreach (Victim v in stage.Victims.ToArray())
+                v.SetOnFire(v.Position);
+        };
 
         /// <summary>
         /// A config.xml as the game saves it, with the given highest unlocked level.

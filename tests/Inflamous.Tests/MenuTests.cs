@@ -50,7 +50,7 @@ namespace Inflamous.Tests
             {
                 string screen = GameRun.Last(GameRun.Play(storage, "show"));
 
-                Assert.Equal("== MainMenuSection ==\nInflamous\n> Solo\n  Extras\n  Exit\n", screen);
+                Assert.Equal("== MainMenuSection ==\nInflamous\n> Solo\n  Extras\n  Exit\n* Award unlocked: Thank you\n", screen);
             }
             finally
             {

@@ -125,6 +125,13 @@ namespace Inflamous.Tests
             Assert.Same(victim, play.Stage.Victims[0]);
             Assert.True(victim.Body.Enabled);
             Assert.Equal(Victim.VictimState.Alive, victim.State);
+
+            // A reused victim's fire put out counts once.
+            int cleared = 0;
+            play.Stage.OnVictimClearFire += (s, v) => cleared++;
+            victim.SetOnFire(Vector2.Zero);
+            victim.ClearFire();
+            Assert.Equal(1, cleared);
         }
 
         [Fact]
