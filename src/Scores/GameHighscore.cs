@@ -41,7 +41,7 @@ namespace Inflamous.Scores
                 // When.Ticks and the gamer hash add their own truncated parts.
                 long result = Score * (long)Level / 7
                         + When.Ticks / (long)13687124537
-                        + Gamer.GetHashCode() / 4;
+                        + System.Linq.Enumerable.Aggregate(Gamer, 0, (hash, c) => hash * 31 + c) / 4;
 
                 return result;
             }

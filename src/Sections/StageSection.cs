@@ -245,7 +245,7 @@ namespace Inflamous.Sections
                 var data = GameManager.CurrentGame as Logic.Mode.Campaign.CampaignGameData;
                 // After the last stage the campaign counts as finished; otherwise the level
                 // advances, capped at StageCount.
-                if (data.WonLevel)
+                if (data.WonLevel && action == HUDScene.EFinishAction.Continue)
                 {
                     var config = GameManager.CurrentConfig as Logic.Mode.Campaign.CampaignGameConfig;
                     if (config.Level == Logic.Mode.Campaign.CampaignGameData.StageCount)

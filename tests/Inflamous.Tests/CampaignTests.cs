@@ -75,6 +75,9 @@ namespace Inflamous.Tests
             Assert.EndsWith("Level complete!\n* Award unlocked: First blood\n", screens[1]);
             Assert.EndsWith("Level complete!\nTime\nWorld ranking\n00:01\nTrial mode\n(A) Continue  (B) Exit  (X) Retry  (Y) Tell friends\n", screens[2]);
             Assert.Contains("Two groups this time.", screens[3]);
+
+            string retry = GameRun.Last(GameRun.Play(GameRun.NewStorage(), [.. ToLevel, .. TenA, .. BurnLevel1, "X", "wait 1", "show"]));
+            Assert.Contains("Walk up to the people", retry);
         }
 
         [Fact]

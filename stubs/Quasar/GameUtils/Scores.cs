@@ -156,7 +156,6 @@ namespace Quasar.GameUtils.Scores
 
         readonly SortedDictionary<uint, List<LeveledHighscore>> levels = new SortedDictionary<uint, List<LeveledHighscore>>();
         readonly List<Highscore> aggregate = new List<Highscore>();
-        readonly Dictionary<string, LeveledHighscore> lastScores = new Dictionary<string, LeveledHighscore>();
         bool loaded;
 
         protected Func<Highscore, string> scoreTextFunc = s => s.Score.ToString(CultureInfo.InvariantCulture);
@@ -202,10 +201,14 @@ namespace Quasar.GameUtils.Scores
         /// </summary>
         public virtual void NotifyScores(PlayerIndex who)
         {
-            LeveledHighscore last;
-            if (!lastScores.TryGetValue(GameUtils.Player.Player.GetPlayerName(who), out last))
-                return;
-            AwardsScene.Instance.Notify(NotifyMessage(last, (uint)PositionForScore(last.Score, last.Level)));
+            Update();
+            string gamer = GameUtils.Player.Player.GetPlayerName(who);
+            LeveledHighscore last = null;
+            foreach (LeveledHighscore hs in aggregate)
+                if (hs.Gamer == gamer && (last == null || hs.When > last.When))
+                    last = hs;
+            if (last != null)
+                AwardsScene.Instance.Notify(NotifyMessage(last, (uint)PositionForScore(last.Score, last.Level)));
         }
 
         /// <summary>
@@ -238,7 +241,6 @@ namespace Quasar.GameUtils.Scores
             if (hs == null)
                 return;
             Insert(hs);
-            lastScores[hs.Gamer] = hs;
             Save();
         }
 
