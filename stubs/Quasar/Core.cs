@@ -213,7 +213,7 @@ namespace Quasar
     }
 
     /// <summary>
-    /// A sound. No sound device is opened: playing only records that it plays.
+    /// A sound. No sound device is opened and no sound is shipped: nothing plays.
     /// </summary>
     public abstract class Audio : IDisposable
     {
@@ -223,21 +223,17 @@ namespace Quasar
         public float Volume { get; set; } = 1f;
         public float Speed { get; set; } = 1f;
         public bool Loop { get; set; }
-        public bool Playing { get; private set; }
 
         public virtual void Start()
         {
-            Playing = true;
         }
 
         public virtual void Stop()
         {
-            Playing = false;
         }
 
         public virtual void Dispose()
         {
-            Stop();
         }
     }
 }

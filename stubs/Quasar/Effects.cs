@@ -133,10 +133,8 @@ namespace Quasar.Elements
 
         public Light(Vector3 diffuse)
         {
-            Diffuse = diffuse;
         }
 
-        public Vector3 Diffuse { get; set; }
         public Vector3 Ambient { get; set; }
     }
 }
@@ -158,10 +156,8 @@ namespace Quasar.Elements.Cameras
         public LookAtCamera(Vector3 position, Vector3 target)
         {
             Transform.Translation = position;
-            Target = target;
         }
 
-        public Vector3 Target { get; set; }
         public Vector3 UpVector { get; set; } = Vector3.Up;
     }
 }

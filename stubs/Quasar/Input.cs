@@ -44,14 +44,10 @@ namespace Quasar.Input
         }
 
         /// <summary>
-        /// Last vibration asked for: motor strengths and the time it ends; no motor exists.
+        /// There is no motor to run.
         /// </summary>
-        public Vector3 Vibration { get; private set; }
-
         public void vibrateFor(float left, float right, int milliseconds)
         {
-            if (VibrationEnabled)
-                Vibration = new Vector3(left, right, milliseconds);
         }
 
         public bool Pressed(Buttons button)

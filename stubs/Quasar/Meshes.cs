@@ -22,11 +22,9 @@ namespace Quasar.Materials
         public List<float> FloatParameters { get; } = new List<float>();
         public List<Vector4> Vector4Parameters { get; } = new List<Vector4>();
         public Priority RenderPriority { get; set; }
-        public bool ForcedAlpha { get; private set; }
 
         public void SetForcedAlpha(bool forced)
         {
-            ForcedAlpha = forced;
         }
     }
 }
@@ -67,30 +65,26 @@ namespace Quasar.Meshes
         }
     }
 
+    /// <summary>
+    /// An animated model; nothing is animated here.
+    /// </summary>
     public class SkinnedMesh : Mesh
     {
-        public string Name { get; private set; }
-        public string Animation { get; private set; }
-        public float TimeScale { get; private set; } = 1f;
-
         public static SkinnedMesh LoadSkinnedMesh(string name)
         {
-            return new SkinnedMesh { Name = name };
+            return new SkinnedMesh();
         }
 
         public void SetAnimation(string animation)
         {
-            SetAnimation(animation, false);
         }
 
         public void SetAnimation(string animation, bool restart)
         {
-            Animation = animation;
         }
 
         public void SetTimeScale(float scale)
         {
-            TimeScale = scale;
         }
     }
 

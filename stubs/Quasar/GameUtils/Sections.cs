@@ -49,11 +49,6 @@ namespace Quasar.GameUtils.Sections
             scenes.Add(scene);
         }
 
-        public void RemoveScene(Scene scene)
-        {
-            scenes.Remove(scene);
-        }
-
         public void AddExtraRenderProcess(RenderProcess process)
         {
             renderProcesses.Add(process);

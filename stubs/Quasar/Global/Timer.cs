@@ -43,11 +43,6 @@ namespace Quasar.Global
             get { return lastInterval / 1000f; }
         }
 
-        public bool IsPaused
-        {
-            get { return paused; }
-        }
-
         /// <summary>
         /// Advances a running timer by the engine's frame interval.
         /// </summary>
