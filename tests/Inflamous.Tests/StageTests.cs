@@ -135,6 +135,18 @@ namespace Inflamous.Tests
         }
 
         [Fact]
+        public void BurningVictimStoppedAgainstAWallRunsOffInSomeDirection()
+        {
+            StagePlay play = new StagePlay(StagePlay.Level(Victims("<Victim position=\"10,10\"/>"))).Start();
+            Victim victim = play.Victim(0);
+            victim.SetOnFire(new Vector2(9, 10));
+            victim.Body.LinearVelocity = new Vector2(8e-28f, 0);
+            play.Wait(0.5);
+            Assert.True(float.IsFinite(victim.Position.X) && float.IsFinite(victim.Position.Y));
+            Assert.Equal(3f, victim.Speed.Length(), 0.01f);
+        }
+
+        [Fact]
         public void FiremenShootWaterThatPutsOutFiresAndWetsThePlayerUnlessAPieceStopsIt()
         {
             Assert.False(FiremanScene("", "").Victim(1).IsOnFire);

@@ -119,9 +119,12 @@ namespace Quasar.Global
             return new Vector2(v.X * c - v.Y * s, v.X * s + v.Y * c);
         }
 
+        /// <summary>
+        /// True when the length comes out as zero, also for a vector too short to normalize.
+        /// </summary>
         public static bool ZeroLength(this Vector2 v)
         {
-            return v.X == 0 && v.Y == 0;
+            return v.LengthSquared() == 0;
         }
 
         public static float RandomAngle()
