@@ -303,10 +303,6 @@ namespace Quasar.GameUtils.Template.Controls
             return OnCancel != null && OnCancel();
         }
 
-        protected override void Changed()
-        {
-        }
-
         protected override IEnumerable<string> ItemLines(int index)
         {
             XElement award = AwardManager.Instance.Definitions[index];
@@ -342,10 +338,6 @@ namespace Quasar.GameUtils.Template.Controls
         protected override bool Cancel()
         {
             return OnCancel != null && OnCancel();
-        }
-
-        protected override void Changed()
-        {
         }
 
         protected override IEnumerable<string> ItemLines(int index)

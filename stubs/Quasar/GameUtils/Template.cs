@@ -155,7 +155,9 @@ namespace Quasar.GameUtils.Template.Controls
 
         protected abstract bool Cancel();
 
-        protected abstract void Changed();
+        protected virtual void Changed()
+        {
+        }
 
         protected abstract IEnumerable<string> ItemLines(int index);
 
