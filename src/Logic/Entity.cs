@@ -76,7 +76,6 @@ namespace Inflamous.Logic
 
         public virtual void Dispose()
         {
-            stage.World.RemoveBody(entityBody);
         }
     }
 }

@@ -74,8 +74,9 @@ namespace Inflamous.Logic
                 entityList.Clear();
             }
 
-            // Only victims go in the hash; the player and other entities are never returned by
+            // The player and the victims go in the hash; other entities are never returned by
             // queries.
+            AddEntity(stage.Player);
             foreach (Victim v in stage.Victims)
             {
                 AddEntity(v);

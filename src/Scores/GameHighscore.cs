@@ -8,6 +8,7 @@ using Quasar.GameUtils.Scores;
 using Quasar.GameUtils.Player;
 using Quasar.Global;
 using System.Text;
+using System.Linq;
 #endregion
 
 namespace Inflamous.Scores
@@ -41,7 +42,7 @@ namespace Inflamous.Scores
                 // When.Ticks and the gamer hash add their own truncated parts.
                 long result = Score * (long)Level / 7
                         + When.Ticks / (long)13687124537
-                        + System.Linq.Enumerable.Aggregate(Gamer, 0, (hash, c) => hash * 31 + c) / 4;
+                        + Gamer.Aggregate(0, (hash, c) => hash * 31 + c) / 4;
 
                 return result;
             }

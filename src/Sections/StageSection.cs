@@ -243,8 +243,8 @@ namespace Inflamous.Sections
             if (GameManager.CurrentGame is Logic.Mode.Campaign.CampaignGameData)
             {
                 var data = GameManager.CurrentGame as Logic.Mode.Campaign.CampaignGameData;
-                // After the last stage the campaign counts as finished; otherwise the level
-                // advances, capped at StageCount.
+                // Continue after a won level: after the last stage the campaign counts as
+                // finished; otherwise the level advances, capped at StageCount. Retry replays it.
                 if (data.WonLevel && action == HUDScene.EFinishAction.Continue)
                 {
                     var config = GameManager.CurrentConfig as Logic.Mode.Campaign.CampaignGameConfig;

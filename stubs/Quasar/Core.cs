@@ -56,11 +56,6 @@ namespace Quasar
         public bool Visible { get; set; } = true;
         public Element Parent { get; private set; }
 
-        internal List<Element> Children
-        {
-            get { return children; }
-        }
-
         public void addChild(Element child)
         {
             if (child == null)

@@ -1,6 +1,5 @@
 // Stand-in for XNA's Microsoft.Xna.Framework.Net, which MonoGame does not have. There is no
-// network here: packets are written to and read from memory.
-using System.IO;
+// network here: no packet is written or read.
 
 namespace Microsoft.Xna.Framework.Net
 {
@@ -8,24 +7,11 @@ namespace Microsoft.Xna.Framework.Net
     {
     }
 
-    public class PacketWriter : BinaryWriter
+    public class PacketWriter
     {
-        public PacketWriter()
-            : base(new MemoryStream())
-        {
-        }
-
-        public byte[] ToArray()
-        {
-            return ((MemoryStream)BaseStream).ToArray();
-        }
     }
 
-    public class PacketReader : BinaryReader
+    public class PacketReader
     {
-        public PacketReader(byte[] data)
-            : base(new MemoryStream(data))
-        {
-        }
     }
 }

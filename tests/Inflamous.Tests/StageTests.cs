@@ -154,18 +154,19 @@ namespace Inflamous.Tests
             Assert.True(FiremanScene("", "<Piece name=\"WallShort\" position=\"10.7,10\" rotation=\"1\"/>").Victim(1).IsOnFire);
             Assert.True(FiremanScene("<Victim position=\"11.4,10\" wind=\"true\"/>", "").Victim(1).IsOnFire);
 
-            StagePlay wet = FiremanScene("", "", "10.7,10");
-            Assert.True(wet.Victim(1).IsOnFire);
+            // With no fire near, a fireman in a closet shoots at the player 2.1 away within 3 s.
+            StagePlay wet = new StagePlay(StagePlay.Level(Victims("<Victim position=\"0.5,0.5\" fireman=\"true\"/>"), size: "3,1", spawn: "2.6,0.5")).Start();
+            wet.Wait(3.5);
             Assert.True(wet.Player.IsWet);
         }
 
         /// <summary>
         /// A fireman at (10, 10), whose first shot is ready, sees the victim east of it catch fire.
         /// </summary>
-        static StagePlay FiremanScene(string victim, string pieces, string spawn = "2,2")
+        static StagePlay FiremanScene(string victim, string pieces)
         {
             StagePlay play = new StagePlay(StagePlay.Level(Victims("<Victim position=\"10,10\" fireman=\"true\"/>",
-                victim == "" ? "<Victim position=\"11.4,10\"/>" : victim), pieces, spawn: spawn)).Start(3);
+                victim == "" ? "<Victim position=\"11.4,10\"/>" : victim), pieces, spawn: "2,2")).Start(3);
             play.Victim(1).SetOnFire(play.Victim(0).Position);
             play.Wait(0.6);
             return play;

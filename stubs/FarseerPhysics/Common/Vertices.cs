@@ -16,11 +16,6 @@ namespace FarseerPhysics.Common
         {
         }
 
-        public bool IsCounterClockWise()
-        {
-            return Count >= 3 && SignedArea() > 0;
-        }
-
         public void ForceCounterClockWise()
         {
             if (SignedArea() < 0)

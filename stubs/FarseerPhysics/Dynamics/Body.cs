@@ -9,15 +9,12 @@ namespace FarseerPhysics.Dynamics
     public enum BodyType
     {
         Static,
-        Kinematic,
         Dynamic
     }
 
     public class Body
     {
         private bool enabled = true;
-
-        internal bool Removed;
 
         internal Body(World world, Vector2 position)
         {

@@ -12,36 +12,22 @@ namespace FarseerPhysics.Dynamics
     public delegate float RayCastCallback(Fixture fixture, Vector2 point, Vector2 normal, float fraction);
 
     // Moves dynamic bodies by their velocity and pushes dynamic circles out of other shapes.
-    // Only circle-polygon and circle-circle pairs are handled; there are no masses or forces.
+    // Only circle-polygon pairs are handled; there are no masses, forces or gravity.
     public class World
     {
         private const float Skin = 0.01f;
         private const int Iterations = 4;
         private const float Margin = 0.5f;
 
-        private readonly Vector2 gravity;
         private readonly List<Body> bodies = new List<Body>();
         private List<Contact> contacts = new List<Contact>();
 
         public World(Vector2 gravity)
         {
-            this.gravity = gravity;
         }
 
         public void ClearForces()
         {
-        }
-
-        public void RemoveBody(Body body)
-        {
-            if (body.World != this || body.Removed)
-            {
-                return;
-            }
-            body.Removed = true;
-            bodies.Remove(body);
-            DropContacts(body);
-            body.ContactList = null;
         }
 
         public void Step(float dt)
@@ -51,10 +37,6 @@ namespace FarseerPhysics.Dynamics
                 if (!body.Enabled || body.BodyType == BodyType.Static)
                 {
                     continue;
-                }
-                if (body.BodyType == BodyType.Dynamic && !body.IgnoreGravity)
-                {
-                    body.LinearVelocity += gravity * dt;
                 }
                 body.Position += body.LinearVelocity * dt;
             }
@@ -195,7 +177,7 @@ namespace FarseerPhysics.Dynamics
 
         private bool IsActive(Body body)
         {
-            return body.Enabled && !body.Removed && body.World == this;
+            return body.Enabled && body.World == this;
         }
 
         private void RebuildContactLists()
@@ -308,7 +290,7 @@ namespace FarseerPhysics.Dynamics
             return length > 1e-9f ? new Vector2(edge.Y, -edge.X) / length : Vector2.Zero;
         }
 
-        // A is the polygon (or the first circle), B a circle. Normal points from A to B in world space;
+        // A is the polygon, B a circle. Normal points from A to B in world space;
         // separation is the gap between the surfaces (negative when overlapping).
         private static bool Collide(Fixture a, Fixture b, out Vector2 normal, out float separation, out Vector2 localNormal)
         {
@@ -321,17 +303,6 @@ namespace FarseerPhysics.Dynamics
                 return false;
             }
             Vector2 centre = ToWorld(b.Body, circle.Position);
-
-            CircleShape circleA = a.Shape as CircleShape;
-            if (circleA != null)
-            {
-                Vector2 delta = centre - ToWorld(a.Body, circleA.Position);
-                float distance = delta.Length();
-                normal = distance > 1e-6f ? delta / distance : Vector2.UnitY;
-                separation = distance - circleA.Radius - circle.Radius;
-                localNormal = Rotate(normal, -a.Body.Rotation);
-                return true;
-            }
 
             PolygonShape polygon = a.Shape as PolygonShape;
             if (polygon == null || polygon.Vertices.Count < 3)

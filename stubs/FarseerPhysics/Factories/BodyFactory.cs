@@ -7,11 +7,6 @@ namespace FarseerPhysics.Factories
 {
     public static class BodyFactory
     {
-        public static Body CreateBody(World world)
-        {
-            return new Body(world, Vector2.Zero);
-        }
-
         public static Body CreateBody(World world, Vector2 position)
         {
             return new Body(world, position);

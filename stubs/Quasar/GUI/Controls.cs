@@ -14,8 +14,7 @@ namespace Quasar.GUI.Controls
 
     public enum GroupNavigateMode
     {
-        Vertical,
-        Horizontal
+        Vertical
     }
 
     public class GroupConfiguration
@@ -48,7 +47,7 @@ namespace Quasar.GUI.Controls
     }
 
     /// <summary>
-    /// A column (or row) of controls with one focused; it reads the pad's directions, A and B.
+    /// A column of controls with one focused; it reads the pad's directions, A and B.
     /// </summary>
     public class Group : Control
     {
@@ -118,14 +117,13 @@ namespace Quasar.GUI.Controls
         internal bool HandleInput()
         {
             PlayerIndex who = PlayerIndex.One;
-            bool vertical = Configuration.NavigateMode == GroupNavigateMode.Vertical;
-            if (vertical ? Quasar.Input.Controls.Up(ref who) : Quasar.Input.Controls.Left(ref who))
+            if (Quasar.Input.Controls.Up(ref who))
                 Move(-1);
-            else if (vertical ? Quasar.Input.Controls.Down(ref who) : Quasar.Input.Controls.Right(ref who))
+            else if (Quasar.Input.Controls.Down(ref who))
                 Move(1);
-            else if (vertical && Quasar.Input.Controls.Left(ref who))
+            else if (Quasar.Input.Controls.Left(ref who))
                 FocusedControl.Previous(who);
-            else if (vertical && Quasar.Input.Controls.Right(ref who))
+            else if (Quasar.Input.Controls.Right(ref who))
                 FocusedControl.Next(who);
 
             if (Quasar.Input.Controls.ButtonA(ref who))

@@ -16,7 +16,6 @@ namespace Quasar.GUI.Elements
     public interface GroupControlElement
     {
         Element Element { get; }
-        float Height { get; }
     }
 
     /// <summary>
@@ -93,11 +92,6 @@ namespace Quasar.GUI.Elements
         public Element Element
         {
             get { return this; }
-        }
-
-        public float Height
-        {
-            get { return 60; }
         }
 
         internal override void Print(Screen screen)

@@ -279,37 +279,50 @@ namespace Quasar.GameUtils.Template.Controls
     public delegate bool StatsBoolEvent();
 
     /// <summary>
-    /// The awards of the player who opened it: title, description and state.
+    /// The definitions of a profile's counters, an item each, with the values of the player who
+    /// opened it.
     /// </summary>
-    public class Awards : PagedControl
+    public abstract class CountersControl<TCancel> : PagedControl<TCancel> where TCancel : Delegate
     {
-        readonly PlayerIndex player;
+        readonly ProfileCounters counters;
+        protected readonly PlayerIndex player;
 
-        public Awards(int perPage, Layout layout, PlayerIndex player)
+        protected CountersControl(int perPage, Layout layout, PlayerIndex player, ProfileCounters counters)
             : base(perPage, layout)
         {
             this.player = player;
+            this.counters = counters;
         }
-
-        public event AwardsBoolEvent OnCancel;
 
         protected override int Count
         {
-            get { return AwardManager.Instance.Definitions.Count; }
+            get { return counters.Definitions.Count; }
         }
 
-        protected override bool Cancel()
-        {
-            return OnCancel != null && OnCancel();
-        }
+        protected abstract IEnumerable<string> ItemLines(XElement definition, uint value);
 
         protected override IEnumerable<string> ItemLines(int index)
         {
-            XElement award = AwardManager.Instance.Definitions[index];
-            string key = award.GetXMLAttribute("key");
+            XElement definition = counters.Definitions[index];
+            return ItemLines(definition, counters.Value(player, definition.GetXMLAttribute("key")));
+        }
+    }
+
+    /// <summary>
+    /// The awards of the player who opened it: title, description and state.
+    /// </summary>
+    public class Awards : CountersControl<AwardsBoolEvent>
+    {
+        public Awards(int perPage, Layout layout, PlayerIndex player)
+            : base(perPage, layout, player, AwardManager.Instance)
+        {
+        }
+
+        protected override IEnumerable<string> ItemLines(XElement award, uint value)
+        {
             uint target = AwardManager.Target(award);
-            string state = AwardManager.Instance.IsUnlocked(player, key) ? LanguageExtender.Translate("UNLOCKED")
-                : target > 0 ? AwardManager.Instance.Value(player, key) + " / " + target
+            string state = AwardManager.Instance.IsUnlocked(player, award.GetXMLAttribute("key")) ? LanguageExtender.Translate("UNLOCKED")
+                : target > 0 ? value + " / " + target
                 : LanguageExtender.Translate("LOCKED");
             return new[] { award.GetXMLAttribute("title") + ": " + state, "    " + award.GetXMLAttribute("description") };
         }
@@ -318,34 +331,18 @@ namespace Quasar.GameUtils.Template.Controls
     /// <summary>
     /// The stats of the player who opened it; a stat marked time="true" counts milliseconds.
     /// </summary>
-    public class Stats : PagedControl
+    public class Stats : CountersControl<StatsBoolEvent>
     {
-        readonly PlayerIndex player;
-
         public Stats(int perPage, Layout layout, PlayerIndex player)
-            : base(perPage, layout)
+            : base(perPage, layout, player, StatsManager.Instance)
         {
-            this.player = player;
         }
 
-        public event StatsBoolEvent OnCancel;
-
-        protected override int Count
+        protected override IEnumerable<string> ItemLines(XElement stat, uint value)
         {
-            get { return StatsManager.Instance.Definitions.Count; }
-        }
-
-        protected override bool Cancel()
-        {
-            return OnCancel != null && OnCancel();
-        }
-
-        protected override IEnumerable<string> ItemLines(int index)
-        {
-            XElement stat = StatsManager.Instance.Definitions[index];
-            uint value = StatsManager.Instance.Value(player, stat.GetXMLAttribute("key"));
+            TimeSpan time = TimeSpan.FromMilliseconds(value);
             string text = stat.ParseXMLBoolAttribute("time", false)
-                ? TimeSpan.FromMilliseconds(value).ToString(@"hh\:mm\:ss", CultureInfo.InvariantCulture)
+                ? string.Format(CultureInfo.InvariantCulture, @"{0:00}:{1:mm\:ss}", (int)time.TotalHours, time)
                 : value.ToString(CultureInfo.InvariantCulture);
             return new[] { stat.GetXMLAttribute("name") + ": " + text };
         }

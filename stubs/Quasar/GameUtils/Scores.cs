@@ -66,17 +66,10 @@ namespace Quasar.GameUtils.Scores
 
         public virtual void Write(PacketWriter wr)
         {
-            wr.Write(Gamer);
-            wr.Write(Score);
-            wr.Write(When.Ticks);
         }
 
         public virtual bool Read(PacketReader rd)
         {
-            Gamer = rd.ReadString();
-            Score = rd.ReadInt64();
-            When = new DateTime(rd.ReadInt64());
-            IsLocal = false;
             return true;
         }
 
@@ -123,20 +116,6 @@ namespace Quasar.GameUtils.Scores
             if (!base.Decode(data) || data.Length < 4 || !uint.TryParse(data[3], NumberStyles.Integer, CultureInfo.InvariantCulture, out level))
                 return false;
             Level = level;
-            return true;
-        }
-
-        public override void Write(PacketWriter wr)
-        {
-            base.Write(wr);
-            wr.Write(Level);
-        }
-
-        public override bool Read(PacketReader rd)
-        {
-            if (!base.Read(rd))
-                return false;
-            Level = rd.ReadUInt32();
             return true;
         }
 

@@ -128,12 +128,14 @@ namespace Quasar.GameUtils.Template.Controls
 
     /// <summary>
     /// A control shown in pages: A turns to the next page (when there is one) and raises the
-    /// change; B raises the cancel.
+    /// change; B raises OnCancel, a handler of the game's own delegate type.
     /// </summary>
-    public abstract class PagedControl : Control
+    public abstract class PagedControl<TCancel> : Control where TCancel : Delegate
     {
         readonly int perPage;
         int page;
+
+        public TCancel OnCancel;
 
         protected PagedControl(int perPage, Layout layout)
             : base(layout)
@@ -153,8 +155,6 @@ namespace Quasar.GameUtils.Template.Controls
             get { return Math.Max(1, (Count + perPage - 1) / perPage); }
         }
 
-        protected abstract bool Cancel();
-
         protected virtual void Changed()
         {
         }
@@ -169,8 +169,8 @@ namespace Quasar.GameUtils.Template.Controls
                 page++;
                 Changed();
             }
-            if (Quasar.Input.Controls.ButtonB(ref who))
-                Cancel();
+            if (Quasar.Input.Controls.ButtonB(ref who) && OnCancel != null)
+                OnCancel.DynamicInvoke();
         }
 
         internal override IEnumerable<string> Lines()
@@ -183,21 +183,43 @@ namespace Quasar.GameUtils.Template.Controls
         }
     }
 
-    public class Credits : PagedControl
+    /// <summary>
+    /// Pages of items given by the game, each a few lines; a new page raises OnChange.
+    /// </summary>
+    public abstract class ItemsControl<TCancel, TChange> : PagedControl<TCancel>
+        where TCancel : Delegate where TChange : Delegate
     {
-        readonly List<string[]> items = new List<string[]>();
+        protected readonly List<string[]> items = new List<string[]>();
 
-        public Credits(int perPage, Layout layout)
+        public TChange OnChange;
+
+        protected ItemsControl(int perPage, Layout layout)
             : base(perPage, layout)
         {
         }
 
-        public event CreditsBoolEvent OnCancel;
-        public event CreditsEvent OnChange;
-
         protected override int Count
         {
             get { return items.Count; }
+        }
+
+        protected override void Changed()
+        {
+            if (OnChange != null)
+                OnChange.DynamicInvoke();
+        }
+
+        protected override IEnumerable<string> ItemLines(int index)
+        {
+            return items[index];
+        }
+    }
+
+    public class Credits : ItemsControl<CreditsBoolEvent, CreditsEvent>
+    {
+        public Credits(int perPage, Layout layout)
+            : base(perPage, layout)
+        {
         }
 
         public void AddItem(string name, Texture2D texture, string information)
@@ -213,39 +235,13 @@ namespace Quasar.GameUtils.Template.Controls
                     names.Add(LanguageExtender.Translate(f.ToString().ToUpperInvariant()));
             items.Add(new[] { name + " (" + group + ")", string.Join(", ", names) });
         }
-
-        protected override bool Cancel()
-        {
-            return OnCancel != null && OnCancel();
-        }
-
-        protected override void Changed()
-        {
-            if (OnChange != null)
-                OnChange();
-        }
-
-        protected override IEnumerable<string> ItemLines(int index)
-        {
-            return items[index];
-        }
     }
 
-    public class OtherGames : PagedControl
+    public class OtherGames : ItemsControl<OtherGamesBoolEvent, OtherGamesEvent>
     {
-        readonly List<string[]> items = new List<string[]>();
-
         public OtherGames(Layout layout)
             : base(1, layout)
         {
-        }
-
-        public event OtherGamesBoolEvent OnCancel;
-        public event OtherGamesEvent OnChange;
-
-        protected override int Count
-        {
-            get { return items.Count; }
         }
 
         public int CurrentItemIndex
@@ -261,22 +257,6 @@ namespace Quasar.GameUtils.Template.Controls
         public void AddItem(string title, string description, Texture2D boxArt, Texture2D screenshot)
         {
             items.Add(new[] { title, description });
-        }
-
-        protected override bool Cancel()
-        {
-            return OnCancel != null && OnCancel();
-        }
-
-        protected override void Changed()
-        {
-            if (OnChange != null)
-                OnChange();
-        }
-
-        protected override IEnumerable<string> ItemLines(int index)
-        {
-            return items[index];
         }
     }
 }

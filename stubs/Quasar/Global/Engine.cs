@@ -23,14 +23,11 @@ namespace Quasar.Global
         public static BaseGame Game { get; internal set; }
         public static ContentManager ContentManager { get; internal set; } = new ContentManager();
 
-        public static Point BackBufferSize
-        {
-            get { return new Point(1280, 720); }
-        }
+        public static Point BackBufferSize { get; internal set; }
 
         public static float AspectRatio
         {
-            get { return 1280f / 720f; }
+            get { return (float)BackBufferSize.X / BackBufferSize.Y; }
         }
     }
 
@@ -48,6 +45,7 @@ namespace Quasar.Global
 
         public XNAGame(int width, int height, bool fullScreen, bool multiSampling, bool vSync)
         {
+            Engine.BackBufferSize = new Point(width, height);
         }
 
         public void Run(BaseGame game)

@@ -243,11 +243,6 @@ namespace Quasar.Global
 
     public static class StringBuilderExtensions
     {
-        public static StringBuilder AppendNumber(this StringBuilder sb, int value)
-        {
-            return sb.Append(value.IntToString());
-        }
-
         public static StringBuilder AppendNumber(this StringBuilder sb, uint value)
         {
             return sb.Append(value.UIntToString());
