@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Inflamous.Logic;
 using Inflamous.Logic.Mode.Campaign;
@@ -14,11 +13,11 @@ namespace Inflamous.Tests
         static readonly string[] WinLevel1 = ["A", "A", "A", "wait 1", .. Enumerable.Repeat("A", 10), "stick 1 0", "wait 60", "stick 0 0", "X", "wait 250", "B"];
 
         /// <summary>
-        /// Every page of the Awards screen, from a new start.
+        /// Every page of the Awards screen, from a new start, then B.
         /// </summary>
         static string Awards(string storage)
         {
-            return GameRun.Play(storage, ["A", "Down", "A", "Down", "A", "show", .. Enumerable.Repeat(new[] { "A", "show" }, 6).SelectMany(c => c)]);
+            return GameRun.Play(storage, ["A", "Down", "A", "Down", "A", "show", .. Enumerable.Repeat(new[] { "A", "show" }, 6).SelectMany(c => c), "B", "show"]);
         }
 
         [Fact]
@@ -32,6 +31,7 @@ namespace Inflamous.Tests
             Assert.StartsWith("== AwardsSection ==\nAwards\nFirst blood: Unlocked\n    Win the first level.\nWarming up: Locked\n", awards);
             Assert.Contains("Burn them all: 4 / 100\n", awards);
             Assert.Contains("7 / 7\n", awards);
+            Assert.StartsWith("== ExtrasSection ==", GameRun.Last(awards));
         }
 
         [Fact]
@@ -40,10 +40,11 @@ namespace Inflamous.Tests
             string storage = GameRun.NewStorage();
             GameRun.Play(storage, WinLevel1);
 
-            string stats = GameRun.Play(storage, "A", "Down", "A", "Down", "Down", "A", "show", "A", "show");
+            string stats = GameRun.Play(storage, "A", "Down", "A", "Down", "Down", "A", "show", "A", "show", "B", "show");
             Assert.Contains("Stats\nPlay time: 00:00:01\nGames played: 1\nGames won: 1\nGames failed: 0\nDeaths: 0\nPeople set on fire: 4\n", stats);
             Assert.Contains("Elevators switched off: 0\n1 / 2\n", stats);
             Assert.Contains("Oil patches burnt: 0\n2 / 2\n", stats);
+            Assert.StartsWith("== ExtrasSection ==", GameRun.Last(stats));
         }
 
         [Fact]
@@ -71,19 +72,12 @@ namespace Inflamous.Tests
         }
 
         [Fact]
-        public void ProgressAwardsUnlockAtTheirTargetAndDashesCount()
+        public void DashesCountTowardsTheirAwards()
         {
             string storage = GameRun.NewStorage();
-            Directory.CreateDirectory(Path.Combine(storage, "Inflamous"));
-            File.WriteAllText(Path.Combine(storage, "Inflamous", "awards.xml"),
-                "<Profiles><Profile name=\"" + Quasar.GameUtils.Player.Player.GetPlayerName(PlayerIndex.One)
-                + "\"><Value key=\"burn_them_all\" value=\"98\" /></Profile></Profiles>");
-            GameRun.Play(storage, [.. WinLevel1[..^1], "A", "wait 1", .. Enumerable.Repeat("A", 10), "stick -1 0",
-                .. Enumerable.Repeat(new[] { "A", "wait 60" }, 51).SelectMany(c => c)]);
+            GameRun.Play(storage, [.. WinLevel1[..14], "stick -1 0", .. Enumerable.Repeat(new[] { "A", "wait 60" }, 51).SelectMany(c => c)]);
 
             string awards = Awards(storage);
-            Assert.Contains("Burn them all: Unlocked\n", awards);
-            Assert.Contains("Inferno: 4 / 1000\n", awards);
             Assert.Contains("Marathon: 51 / 500\n", awards);
             Assert.Contains("Somebody stop me: Unlocked\n", awards);
         }

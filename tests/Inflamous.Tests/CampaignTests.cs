@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.GamerServices;
 using Quasar.Input;
 using Xunit;
 
@@ -24,17 +23,12 @@ namespace Inflamous.Tests
             Assert.Contains("> Level: < 9 >\n    Level 9\n", screens[3]);
             Assert.Contains("== MainMenuSection ==", GameRun.Last(trial));
 
-            Guide.SimulateTrialMode = false;
-            try
+            GameRun.FullVersion(() =>
             {
                 string full = GameRun.Play(GameRun.WithUnlockedLevels(12), "A", "Right", "show", "Left", "show");
                 Assert.Contains("> Level: < 12 \n    Level 12\n", full.Split("== StageSelectSection ==")[1]);
                 Assert.Contains("> Level: < 11 >\n", full.Split("== StageSelectSection ==")[2]);
-            }
-            finally
-            {
-                Guide.SimulateTrialMode = true;
-            }
+            });
         }
 
         [Fact]
@@ -98,24 +92,19 @@ namespace Inflamous.Tests
             Assert.Equal("== StageSelectSection ==\nStage select\n  Level: < 10 \n    Level 10\n    Best time\n    0.01\n    World position\n    1st\n"
                 + "[Congratulations!]\nYou have finished the trial levels. Unlock the full game to play 40 more.\n> OK\n", trial);
 
-            Guide.SimulateTrialMode = false;
-            try
+            GameRun.FullVersion(() =>
             {
                 string full = GameRun.Last(GameRun.Play(GameRun.WithUnlockedLevels(50), [.. ToLevel[1..], .. TenA, GameRun.WinStage, "wait 250", "A", "show"]));
                 Assert.Contains("Level 50\n", full);
                 Assert.EndsWith("[Congratulations!]\nYou burned down every floor. Well done!\n> OK\n", full);
-            }
-            finally
-            {
-                Guide.SimulateTrialMode = true;
-            }
+            });
         }
 
         [Fact]
         public void WinningTheHighestUnlockedLevelUnlocksTheNextAcrossARestart()
         {
             string storage = GameRun.NewStorage();
-            GameRun.Play(storage, [.. ToLevel, .. TenA, .. BurnLevel1, "B"]);
+            Assert.StartsWith("== MainMenuSection ==", GameRun.Last(GameRun.Play(storage, [.. ToLevel, .. TenA, .. BurnLevel1, "B", "show"])));
             Assert.Contains("<CampaignMaxLevel>2</CampaignMaxLevel>", File.ReadAllText(Path.Combine(storage, "Inflamous", "config.xml")));
 
             string screen = GameRun.Last(GameRun.Play(storage, "A", "A", "show"));

@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using Inflamous.Logic;
 using Inflamous.Logic.Mode.Campaign;
+using Microsoft.Xna.Framework.GamerServices;
 using Quasar.GameUtils.Logic.Mode;
 using Quasar.GameUtils.Storage;
 using Quasar.Global;
@@ -19,9 +20,39 @@ namespace Inflamous.Tests
     /// </summary>
     static class GameRun
     {
+        /// <summary>
+        /// The storage folders of this test run, all removed when it ends.
+        /// </summary>
+        static readonly string Root = Path.Combine(Path.GetTempPath(), "inflamous-tests-" + Guid.NewGuid().ToString("N"));
+
+        static GameRun()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) =>
+            {
+                if (Directory.Exists(Root))
+                    Directory.Delete(Root, true);
+            };
+        }
+
         public static string NewStorage()
         {
-            return Path.Combine(Path.GetTempPath(), "inflamous-tests", Guid.NewGuid().ToString("N"));
+            return Path.Combine(Root, Guid.NewGuid().ToString("N"));
+        }
+
+        /// <summary>
+        /// Runs the action in the full version, then puts the game back in trial.
+        /// </summary>
+        public static void FullVersion(Action action)
+        {
+            Guide.SimulateTrialMode = false;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Guide.SimulateTrialMode = true;
+            }
         }
 
         /// <summary>

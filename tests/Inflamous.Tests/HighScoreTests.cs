@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using Inflamous.Scores;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.GamerServices;
 using Quasar.GameUtils.Player;
 using Xunit;
 
@@ -21,24 +20,25 @@ namespace Inflamous.Tests
             return Path.Combine(storage, "Inflamous", "highscores.txt");
         }
 
+        /// <summary>
+        /// Ann's 1.20 on level 1 as an earlier run of the game saved it, with its checksum.
+        /// </summary>
+        const string SavedByAnEarlierRun = "Ann;1200;639028224000000000;1;46704941";
+
         [Fact]
-        public void WonTimesAreListedInOrderAndKeptButATamperedEntryIsRefused()
+        public void WonTimesAndAnEarlierRunsAreListedInOrderButATamperedEntryIsRefused()
         {
             string storage = GameRun.NewStorage();
+            Directory.CreateDirectory(Path.GetDirectoryName(File(storage)));
+            System.IO.File.WriteAllLines(File(storage), [SavedByAnEarlierRun, SavedByAnEarlierRun.Replace(";1200;", ";400;")]);
             GameRun.Play(storage, ["A", "A", "A", "wait 1", .. PlayLevel1, "X", "wait 1", .. Enumerable.Repeat("A", 10), "wait 30", GameRun.WinStage, "wait 250", "B"]);
 
-            string first = GameRun.Play(storage, [.. ToHighScores, "show", "A", "show"]);
+            string first = GameRun.Play(storage, [.. ToHighScores, "show", "A", "show", "B", "show"]);
             Assert.Contains("[High scores]\nYour best times are shared", first);
-            string list = GameRun.Last(first);
-            Assert.Contains("> Level:  1 / 50 >\n  Page:  1 / 1 \n  Show: < Friends \n    0.51\n    1. " + Me + "\n    1.03\n    2. " + Me + "\n    Time\n    Name\n", list);
+            Assert.Contains("> Level:  1 / 50 >\n  Page:  1 / 1 \n  Show: < Friends \n    0.51\n    1. " + Me + "\n    1.03\n    2. " + Me + "\n    1.20\n    3. Ann\n    Time\n    Name\n", first);
+            Assert.StartsWith("== ExtrasSection ==", GameRun.Last(first));
 
-            string[] lines = System.IO.File.ReadAllLines(File(storage));
-            string[] fields = lines[0].Split(';');
-            fields[1] = "400";
-            System.IO.File.WriteAllLines(File(storage), [string.Join(";", fields), lines[1]]);
-            string again = GameRun.Play(storage, [.. ToHighScores, "show"]);
-            Assert.DoesNotContain("[High scores]", again);
-            Assert.Contains("  Show: < Friends \n    1.03\n    1. " + Me + "\n    Time\n", again);
+            Assert.DoesNotContain("[High scores]", GameRun.Play(storage, [.. ToHighScores, "show"]));
         }
 
         [Fact]
@@ -67,8 +67,7 @@ namespace Inflamous.Tests
         [Fact]
         public void StageSelectAndFullVersionResultsShowTheRanking()
         {
-            Guide.SimulateTrialMode = false;
-            try
+            GameRun.FullVersion(() =>
             {
                 string storage = GameRun.NewStorage();
                 string results = GameRun.Last(GameRun.Play(storage, ["A", "A", "wait 1", .. PlayLevel1, "show"]));
@@ -76,11 +75,7 @@ namespace Inflamous.Tests
 
                 string select = GameRun.Last(GameRun.Play(storage, "A", "Left", "show"));
                 Assert.Contains("> Level:  1 >\n    Level 1\n    Best time\n    1.03\n    World position\n    1st\n", select);
-            }
-            finally
-            {
-                Guide.SimulateTrialMode = true;
-            }
+            });
         }
     }
 }

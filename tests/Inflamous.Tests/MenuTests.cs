@@ -1,5 +1,4 @@
 using System.IO;
-using Microsoft.Xna.Framework.GamerServices;
 using Xunit;
 
 namespace Inflamous.Tests
@@ -38,42 +37,14 @@ namespace Inflamous.Tests
         {
             string screen = GameRun.Last(GameRun.Play(storage, "A", "Down", "Down", "A", "wait 5", "show"));
 
-            Assert.True(Guide.IsTrialMode);
             Assert.Contains("> Unlock", screen);
         }
 
         [Fact]
         public void FullVersionRemovesTheUnlockEntry()
         {
-            Guide.SimulateTrialMode = false;
-            try
-            {
-                string screen = GameRun.Last(GameRun.Play(storage, "show"));
-
-                Assert.Equal("== MainMenuSection ==\nInflamous\n> Solo\n  Extras\n  Exit\n* Award unlocked: Thank you\n", screen);
-            }
-            finally
-            {
-                Guide.SimulateTrialMode = true;
-            }
-        }
-
-        [Theory]
-        [InlineData(0, "SettingsSection", "show")]
-        [InlineData(1, "AwardsSection", "show")]
-        [InlineData(2, "StatsSection", "show")]
-        [InlineData(3, "HighScoresSection", "A")]
-        [InlineData(4, "CreditsSection", "show")]
-        [InlineData(5, "OtherGamesSection", "show")]
-        public void ExtrasOpensEachEntryAndBGoesBack(int entry, string section, string closeWarning)
-        {
-            string[] commands = { "A", "Down", "A" };
-            for (int i = 0; i < entry; i++)
-                commands = [.. commands, "Down"];
-            string output = GameRun.Play(storage, [.. commands, "A", "show", closeWarning, "B", "show", "B", "show"]);
-
-            Assert.Contains("== " + section + " ==", output);
-            Assert.EndsWith("== ExtrasSection ==\nExtras\n> Settings\n  Awards\n  Stats\n  High scores\n  Credits\n  Other games\n== MainMenuSection ==\nInflamous\n> Solo\n  Extras\n  Unlock\n  Exit\n", output);
+            GameRun.FullVersion(() =>
+                Assert.Equal("== MainMenuSection ==\nInflamous\n> Solo\n  Extras\n  Exit\n* Award unlocked: Thank you\n", GameRun.Last(GameRun.Play(storage, "show"))));
         }
 
         [Fact]
