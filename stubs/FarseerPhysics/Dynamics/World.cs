@@ -196,7 +196,7 @@ namespace FarseerPhysics.Dynamics
             }
         }
 
-        // Pairs involving a dynamic body that pass the filters, ordered as (FixtureA, FixtureB).
+        // Pairs of a dynamic body and a static one that pass the filters, ordered as (FixtureA, FixtureB).
         private List<(Fixture, Fixture)> FindPairs()
         {
             List<(Fixture, Fixture)> pairs = new List<(Fixture, Fixture)>();
@@ -210,7 +210,7 @@ namespace FarseerPhysics.Dynamics
                 for (int j = 0; j < bodies.Count; j++)
                 {
                     Body other = bodies[j];
-                    if (j == i || !other.Enabled || (other.BodyType == BodyType.Dynamic && j < i))
+                    if (!other.Enabled || other.BodyType == BodyType.Dynamic)
                     {
                         continue;
                     }
