@@ -11,7 +11,7 @@ namespace Inflamous.Logic
     /// </summary>
     abstract class Bullet
     {
-        protected Category collisionCategory = Category.All;
+        protected Category collisionCategory = Category.None;
 
         protected Stage stage;
         private bool released;

@@ -465,8 +465,8 @@ namespace Inflamous.Logic {
 		
 		public Vector2 GetRandomPosition() {
 			return new Vector2(
-				GameMath.Random.NextFloat(-levelDefinition.LevelSize.X * 0.5f, levelDefinition.LevelSize.X * 0.5f),
-				GameMath.Random.NextFloat(-levelDefinition.LevelSize.Y * 0.5f, levelDefinition.LevelSize.Y * 0.5f)
+				GameMath.Random.NextFloat(0, levelDefinition.LevelSize.X),
+				GameMath.Random.NextFloat(0, levelDefinition.LevelSize.Y)
 			);
 		}
 

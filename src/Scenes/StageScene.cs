@@ -309,6 +309,8 @@ namespace Inflamous.Scenes
         public override void Dispose()
         {
             stage = null;
+            fireLoopAudio.Stop();
+            gasAudio.Stop();
             base.Dispose();
         }
     }

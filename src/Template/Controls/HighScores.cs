@@ -67,9 +67,8 @@ namespace Inflamous.Template.Controls
         {
             scoreList.Clear();
 
-            // Copies from the start of the current page through to the last score, not just one
-            // page's worth.
-            for (int i = currentPage * EntriesPerPage; i < scoreCount; i++)
+            // Copies one page's worth, fewer on the last page.
+            for (int i = currentPage * EntriesPerPage; i < Math.Min(scoreCount, (currentPage + 1) * EntriesPerPage); i++)
             {
                 scoreList.Add(scores[i]);
             }

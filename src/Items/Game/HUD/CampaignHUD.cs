@@ -80,5 +80,11 @@ namespace Inflamous.Items.Game.HUD
 
             base.DoUpdate();
         }
+
+        public override void Dispose()
+        {
+            goAudio.Dispose();
+            base.Dispose();
+        }
     }
 }
