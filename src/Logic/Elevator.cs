@@ -74,7 +74,7 @@ namespace Inflamous.Logic
             entityBody.IgnoreGravity = true;
             entityBody.BodyType = BodyType.Static;
             entityBody.SleepingAllowed = false;
-            entityFixture = FixtureFactory.CreateRectangle(2, 2, 1, Vector2.Zero, entityBody);
+            entityFixture = FixtureFactory.CreateRectangle(GameGlobals.ElevatorSize, GameGlobals.ElevatorSize, 1, Vector2.Zero, entityBody);
             entityFixture.UserData = this;
             entityFixture.CollisionFilter.CollisionCategories = Category.Cat1;
             entityFixture.IsSensor = false;
@@ -122,7 +122,7 @@ namespace Inflamous.Logic
         {
             // The count is checked before spawning, so at 59 victims one more is added and
             // spawning stops at 60.
-            if (enabled && stage.Victims.Count < 60 && stage.Timer.TimeSince(lastSpawn) >= 2500)
+            if (enabled && stage.Victims.Count < GameGlobals.ElevatorVictimCountLimit && stage.Timer.TimeSince(lastSpawn) >= GameGlobals.ElevatorSpawnInterval)
             {
                 // The spawn point is 1.3 units along the body's rotated x axis. At rotation 0 that
                 // is Position + (1.3, 0), just past the box's half-width of 1.

@@ -71,7 +71,7 @@ namespace Inflamous.Logic
             {
                 // Compares squared lengths to avoid a square root. The threshold 0.5 * 0.5 = 0.25
                 // equals a 0.5-unit radius.
-                if ((position - stage.Player.Position).LengthSquared() <= 0.5f * 0.5f)
+                if ((position - stage.Player.Position).LengthSquared() <= GameGlobals.ElevatorSwitchSize * GameGlobals.ElevatorSwitchSize)
                 {
                     foreach (Elevator e in stage.Elevators)
                         if (e.SwitchId == switchId)

@@ -23,7 +23,7 @@ namespace Inflamous.Logic
 
         public void Init(Vector2 position, Vector2 direction)
         {
-            linearVelocity = direction * 6.5f;
+            linearVelocity = direction * GameGlobals.FiremanShotSpeed;
             this.startPosition = position;
             Init(position);
         }
@@ -68,7 +68,7 @@ namespace Inflamous.Logic
             base.Update();
 
             // Shots vanish after 2.5 units of travel.
-            if (Vector2.Distance(startPosition, position) >= 2.5f)
+            if (Vector2.Distance(startPosition, position) >= GameGlobals.FiremanShotRange)
             {
                 stage.RemoveFiremanShot(this);
             }

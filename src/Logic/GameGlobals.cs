@@ -22,7 +22,7 @@ namespace Inflamous.Logic
 
         public const float DashSpeed = 6.5f;
         /// <summary>
-        /// Plain int durations in this class appear to be in milliseconds, for example a 500 ms
+        /// Plain int durations in this class are in milliseconds, for example a 500 ms
         /// dash followed by a 500 ms rest.
         /// </summary>
         public const int DashDuration = 500;

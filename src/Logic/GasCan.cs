@@ -60,7 +60,7 @@ namespace Inflamous.Logic
             entityBody.BodyType = BodyType.Static;
             // Kept awake and gravity-free. As a static body, contacts do not move it.
             entityBody.SleepingAllowed = false;
-            entityFixture = FixtureFactory.CreateRectangle(0.8f, 0.8f, 1, Vector2.Zero, entityBody);
+            entityFixture = FixtureFactory.CreateRectangle(GameGlobals.GasCanSize, GameGlobals.GasCanSize, 1, Vector2.Zero, entityBody);
             entityFixture.UserData = this;
             entityFixture.CollisionFilter.CollisionCategories = Category.Cat1;
             entityFixture.IsSensor = false;

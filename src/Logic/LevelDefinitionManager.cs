@@ -21,7 +21,7 @@ namespace Inflamous.Logic
         /// </summary>
         static LevelDefinitionManager()
         {
-            levels = new List<LevelDefinition>(50);
+            levels = new List<LevelDefinition>(Mode.Campaign.CampaignGameData.REAL_STAGE_COUNT);
 
             LoadLevels();
         }
@@ -48,7 +48,7 @@ namespace Inflamous.Logic
             if (levelsDirInfo.Exists)
             {
                 // Files must be named 1 to 50 with none missing. Level n ends up at index n - 1.
-                for (int i = 1; i <= 50; i++)
+                for (int i = 1; i <= Mode.Campaign.CampaignGameData.REAL_STAGE_COUNT; i++)
                 {
                     string lvlNumber = GameMath.IntToString(i);
 

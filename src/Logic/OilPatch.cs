@@ -74,7 +74,7 @@ namespace Inflamous.Logic
             if (!lit)
             {
                 // A patch catches fire from any burning, living victim within 1.5 units.
-                List<Entity> victims = stage.EntityHash.GetNearEntities(position, 1.5f);
+                List<Entity> victims = stage.EntityHash.GetNearEntities(position, GameGlobals.OilPatchRadius);
                 foreach (Entity e in victims)
                 {
                     Victim v = e as Victim;
@@ -90,7 +90,7 @@ namespace Inflamous.Logic
             // on the same frame.
             if (lit)
             {
-                List<Entity> victims = stage.EntityHash.GetNearEntities(position, 1.5f);
+                List<Entity> victims = stage.EntityHash.GetNearEntities(position, GameGlobals.OilPatchRadius);
                 foreach (Entity e in victims)
                 {
                     Victim v = e as Victim;
@@ -102,7 +102,7 @@ namespace Inflamous.Logic
                 }
 
                 // A lit patch burns for 30 s, then becomes burnt for good and never relights.
-                if (stage.Timer.TimeSince(burnTime) >= 30000)
+                if (stage.Timer.TimeSince(burnTime) >= GameGlobals.OilPatchBurnTime)
                     Unlit();
             }
         }

@@ -34,7 +34,7 @@ namespace Inflamous.Logic
         #region construction
 
         public Player(Stage stage, PlayerIndex owner)
-            : base(stage, 0.35f)
+            : base(stage, GameGlobals.PlayerRadius)
         {
             this.owner = owner;
         }
@@ -73,12 +73,12 @@ namespace Inflamous.Logic
         public bool IsWet
         {
             // Wet lasts 1000 ms after the last hit; each new hit restarts the window.
-            get { return (Stage.Timer.TimeSince(wetTime) < 1000); }
+            get { return (Stage.Timer.TimeSince(wetTime) < GameGlobals.WetTime); }
         }
 
         private bool dashAvailable = true;
-        private float flameLeft = 30;
-        private float healthLeft = 10;
+        private float flameLeft = GameGlobals.PlayerFlameLength;
+        private float healthLeft = GameGlobals.PlayerHealth;
 
         private long recoverFlameTime = -100;
 
@@ -103,19 +103,19 @@ namespace Inflamous.Logic
         {
             // Recovery lasts only 100 ms per touch, so flame refills only while the player keeps
             // standing at a gas can.
-            get { return (Stage.Timer.TimeSince(recoverFlameTime) < 100); }
+            get { return (Stage.Timer.TimeSince(recoverFlameTime) < GameGlobals.RecoverFlameDuration); }
         }
 
         public bool IsOnFire
         {
-            get { return Stage.Timer.TimeSince(onFireTime) < 1000; }
+            get { return Stage.Timer.TimeSince(onFireTime) < GameGlobals.PlayerOnFireDuration; }
         }
 
         public bool InvulnerableToFire
         {
             // For 500 ms after a burst the player cannot be set on fire, so its own burst cannot
             // light it.
-            get { return Stage.Timer.TimeSince(lastBombTime) < 500; }
+            get { return Stage.Timer.TimeSince(lastBombTime) < GameGlobals.BombFlameInvulnerabilityDuration; }
         }
 
         public PlayerIndex Owner { get { return owner; } }
@@ -151,7 +151,7 @@ namespace Inflamous.Logic
         public void SetRecoverFlame()
         {
             //vibrate
-            if (flameLeft < 30)
+            if (flameLeft < GameGlobals.PlayerFlameLength)
                 Gamepad.Instance(owner).vibrateFor(0.25f, 0f, 250);
             recoverFlameTime = Stage.Timer.TotalTime;
             //make sure it doesn't get wet
@@ -170,7 +170,7 @@ namespace Inflamous.Logic
             
             //if it's on fire, give it some time to recover
             if (IsOnFire)
-                onFireTime = Stage.Timer.TotalTime - 1000;
+                onFireTime = Stage.Timer.TotalTime - GameGlobals.PlayerOnFireDuration;
 
             if (!bWasWet && OnSetWet != null)
             {
@@ -191,22 +191,22 @@ namespace Inflamous.Logic
                 {
                     // Recovery adds 5 flame per second, so an empty bar needs 6 s at a gas can to
                     // refill.
-                    flameLeft += Stage.Timer.LastIntervalSeconds * 5f;
-                    flameLeft = Math.Min(flameLeft, 30);
+                    flameLeft += Stage.Timer.LastIntervalSeconds * GameGlobals.FlameRecoverRate;
+                    flameLeft = Math.Min(flameLeft, GameGlobals.PlayerFlameLength);
                 }
 
                 //FLAME AND HEALTH CALCULATIONS
                 if (wet)
                 {
                     // Water drains 2.5 flame per second, a full bar in 12 s.
-                    flameLeft -= Stage.Timer.LastIntervalSeconds * 2.5f;
+                    flameLeft -= Stage.Timer.LastIntervalSeconds * GameGlobals.WetFlameLossRate;
                 }
 
                 if (!wet)
                 {
                     // Health drains by 0.1 per second while dry, so 10 health lasts about 100 s
                     // with no fire.
-                    healthLeft -= Stage.Timer.LastIntervalSeconds * 0.1f;
+                    healthLeft -= Stage.Timer.LastIntervalSeconds * GameGlobals.HealthLossRate;
                 }
 
                 bool wasOnFire = IsOnFire;
@@ -215,12 +215,12 @@ namespace Inflamous.Logic
                     // Burning costs 1 health per second and adds 10 flame per second.
                     healthLeft -= Stage.Timer.LastIntervalSeconds;
                     //increase flame
-                    flameLeft += Stage.Timer.LastIntervalSeconds * 10;
+                    flameLeft += Stage.Timer.LastIntervalSeconds * GameGlobals.OnFireRecoverFlameRate;
                 }
 
                 // A single clamp after all changes keeps flame in 0 to 30 whatever the order of
                 // gains and losses.
-                flameLeft = GameMath.Clamp(0, 30, flameLeft);
+                flameLeft = GameMath.Clamp(0, GameGlobals.PlayerFlameLength, flameLeft);
 
                 if (healthLeft <= 0)
                     Die();
@@ -242,7 +242,7 @@ namespace Inflamous.Logic
                                 movement.Normalize();
 
                             //player's movement
-                            entityBody.LinearVelocity = movement * 4f;
+                            entityBody.LinearVelocity = movement * GameGlobals.PlayerSpeed;
 
                             //re-orient
                             if (entityBody.LinearVelocity.LengthSquared() > 0)
@@ -253,7 +253,7 @@ namespace Inflamous.Logic
                                 orientation.Normalize();
 
                             //reload dash if previous one was quite delayed
-                            if (!dashAvailable && (Stage.Timer.TimeSince(dashEndTime) >= 500))
+                            if (!dashAvailable && (Stage.Timer.TimeSince(dashEndTime) >= GameGlobals.DashRestTime))
                                 dashAvailable = true;
 
                             //check new dash
@@ -276,7 +276,7 @@ namespace Inflamous.Logic
                         case PlayerDashState.Using:
 
                             //time to stop
-                            if (Stage.Timer.TimeSince(dashStartTime) >= 500)
+                            if (Stage.Timer.TimeSince(dashStartTime) >= GameGlobals.DashDuration)
                             {
                                 dashState = PlayerDashState.Ready;
                                 dashEndTime = Stage.Timer.TotalTime;
@@ -291,23 +291,23 @@ namespace Inflamous.Logic
                                 GameMath.VectorAngle(ref dashMovement), 0.96f));
 
                             //player's movement
-                            entityBody.LinearVelocity = dashDirection * 6.5f;
+                            entityBody.LinearVelocity = dashDirection * GameGlobals.DashSpeed;
                             break;
                     }
 
                     if (!wet)
                     {
                         //EXPLODE
-                        if (Stage.Timer.TimeSince(lastBombTime) > 1000)
+                        if (Stage.Timer.TimeSince(lastBombTime) > GameGlobals.PlayerBombInterval)
                         {
                             if (Controls.ButtonX(owner) || Controls.RightTrigger(owner))
                             {
-                                if (flameLeft >= 7.5f)
+                                if (flameLeft >= GameGlobals.BombFlameCost)
                                 {
                                     lastBombTime = Stage.Timer.TotalTime;
                                     // The hash query returns a shared list that the next query
                                     // clears, so it is used up before the next call.
-                                    List<Entity> near = Stage.EntityHash.GetNearEntities(this, 1.8000001f);
+                                    List<Entity> near = Stage.EntityHash.GetNearEntities(this, GameGlobals.IgniteRadius * GameGlobals.BombIgniteFactor);
                                     foreach (Entity e in near)
                                     {
                                         Victim v = e as Victim;
@@ -318,12 +318,12 @@ namespace Inflamous.Logic
                                     }
                                     foreach (OilPatch op in Stage.OilPatches)
                                     {
-                                        if (Vector2.Distance(op.Position, Position) <= 1.8000001f)
+                                        if (Vector2.Distance(op.Position, Position) <= GameGlobals.IgniteRadius * GameGlobals.BombIgniteFactor)
                                         {
                                             op.Lit();
                                         }
                                     }
-                                    flameLeft -= 7.5f;
+                                    flameLeft -= GameGlobals.BombFlameCost;
 
                                     Gamepad.Instance(owner).vibrateFor(0.8f, 0f, 350);
 
@@ -340,7 +340,7 @@ namespace Inflamous.Logic
                         //GET HIT BY FIRE
                         bool isOnFire = false;
 
-                        List<Entity> ents = Stage.EntityHash.GetNearEntities(this, 0.6f);
+                        List<Entity> ents = Stage.EntityHash.GetNearEntities(this, GameGlobals.IgniteRadius);
                         foreach (Entity e in ents)
                         {
                             Victim v = e as Victim;
@@ -357,7 +357,7 @@ namespace Inflamous.Logic
                             //check if near any activated spilled oil
                             foreach (OilPatch op in Stage.OilPatches)
                             {
-                                if (op.IsLit && Vector2.Distance(op.Position, Position) <= 1.5f)
+                                if (op.IsLit && Vector2.Distance(op.Position, Position) <= GameGlobals.OilPatchRadius)
                                 {
                                     SetOnFire();
                                     isOnFire = true;
@@ -379,7 +379,7 @@ namespace Inflamous.Logic
                     {
                         // Only the first gas can in range counts; recovery is per frame, not
                         // summed across cans.
-                        if (Vector2.Distance(gc.Position, Position) <= 1.2f)
+                        if (Vector2.Distance(gc.Position, Position) <= GameGlobals.GasCanRadius)
                         {
                             SetRecoverFlame();
                             break;

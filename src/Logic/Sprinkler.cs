@@ -44,7 +44,7 @@ namespace Inflamous.Logic
         {
             this.stage = stage;
             // The first toggle comes 2400 to 5600 timer units after construction.
-            nextStatusChange = this.stage.Timer.TotalTime + ((long)(4000 * GameMath.Random.NextFloat(0.6f, 1.4f)));
+            nextStatusChange = this.stage.Timer.TotalTime + ((long)(GameGlobals.SprinklerOnDuration * GameMath.Random.NextFloat(0.6f, 1.4f)));
         }
 
         public Stage Stage
@@ -125,7 +125,7 @@ namespace Inflamous.Logic
             enabled = !enabled;
             // After turning on, the sprinkler stays on for 2400 to 5600 units; after turning off,
             // it stays off for 4800 to 11200.
-            nextStatusChange = this.stage.Timer.TotalTime + ((long)((enabled ? 4000 : 8000) * GameMath.Random.NextFloat(0.6f, 1.4f)));
+            nextStatusChange = this.stage.Timer.TotalTime + ((long)((enabled ? GameGlobals.SprinklerOnDuration : GameGlobals.SprinklerOffDuration) * GameMath.Random.NextFloat(0.6f, 1.4f)));
         }
 
         public void Update()
@@ -145,7 +145,7 @@ namespace Inflamous.Logic
             if (enabled)
             {
                 // put out nearby flames
-                List<Entity> entities = stage.EntityHash.GetNearEntities(position, 1.5f);
+                List<Entity> entities = stage.EntityHash.GetNearEntities(position, GameGlobals.SprinklerRadius);
 
                 foreach (Entity e in entities)
                 {
@@ -159,7 +159,7 @@ namespace Inflamous.Logic
                 }
 
                 // put out player's fire
-                if (Vector2.Distance(this.Stage.Player.Position, position) <= 1.5f)
+                if (Vector2.Distance(this.Stage.Player.Position, position) <= GameGlobals.SprinklerRadius)
                 {
                     this.Stage.Player.SetIsWet();
                 }

@@ -349,7 +349,7 @@ namespace Inflamous.Logic {
 			get { return startButtonPresses; }
 		}
 		public int StartButtonPressesNeeded{
-			get { return 10; }
+			get { return GameGlobals.StageStartButtonPresses; }
 		}
 		public void Update() {
 			// The clock keeps running in every state except Paused, so the start countdown and

@@ -66,7 +66,7 @@ namespace Inflamous.Logic
 		long errandSwitchTime;
 
 		public Victim(Stage stage)
-			: base(stage, 0.4f)
+			: base(stage, GameGlobals.VictimRadius)
 		{
 		}
 
@@ -109,7 +109,7 @@ namespace Inflamous.Logic
 			this.id = id;
 
 			errandArgument = GameMath.RandomAngle();
-			errandArgumentSpeed = 0.5f + GameMath.Random.NextFloat() * 1f;
+			errandArgumentSpeed = GameGlobals.VictimErrandMinRotationSpeed + GameMath.Random.NextFloat() * GameGlobals.VictimErrandRandomRotationSpeed;
 
 			this.state = VictimState.Alive;
 			this.isFireman = isFireman;
@@ -135,7 +135,7 @@ namespace Inflamous.Logic
 			// An enabled sprinkler within 1.5 units stops ignition completely.
 			foreach (Sprinkler sprinkler in Stage.Sprinklers)
 			{
-				if (sprinkler.Enabled && Vector2.Distance(sprinkler.Position, Position) < 1.5f)
+				if (sprinkler.Enabled && Vector2.Distance(sprinkler.Position, Position) < GameGlobals.SprinklerRadius)
 					return;
 			}
 
@@ -149,7 +149,7 @@ namespace Inflamous.Logic
 				away = GameMath.VectorFromAngle(GameMath.RandomAngle());
 			else away.Normalize();
 
-			entityBody.LinearVelocity = away * 3f;
+			entityBody.LinearVelocity = away * GameGlobals.VictimOnFireSpeed;
 
 			if (OnSetFire != null)
 				OnSetFire(this);
@@ -181,7 +181,7 @@ namespace Inflamous.Logic
 
 				case VictimState.Dead:
 					// Dead bodies stay for 10 seconds before they are removed.
-					if (Stage.Timer.TimeSince(deathTime) >= 10000)
+					if (Stage.Timer.TimeSince(deathTime) >= GameGlobals.VictimDeathDisappearTime)
 					{
 						Stage.RemoveVictim(this);
 					}
@@ -195,7 +195,7 @@ namespace Inflamous.Logic
 		{
 			int onFireMs = (int)Stage.Timer.TimeSince(setOnFireTime);
 			// spread
-			List<Entity> nearby = Stage.EntityHash.GetNearEntities(this, (isWind ? 1.5f : 1f) * 0.6f);
+			List<Entity> nearby = Stage.EntityHash.GetNearEntities(this, (isWind ? GameGlobals.WindIgniteFactor : 1f) * GameGlobals.IgniteRadius);
 
 			Victim nVictim;
 			foreach (Entity nearEntity in nearby)
@@ -208,7 +208,7 @@ namespace Inflamous.Logic
 					if (isWind || !nVictim.IsFireman)
 					{
 						// A victim must burn for half a second before it can ignite others.
-						if (onFireMs >= 500)
+						if (onFireMs >= GameGlobals.VictimOnFireLingerTime)
 							nVictim.SetOnFire(Position);
 					}
 				}
@@ -220,10 +220,10 @@ namespace Inflamous.Logic
 			{
 				Vector2 awayDirection = Stage.Player.Position - Position;
 				float playerDistance = awayDirection.Length();
-				if (playerDistance < 4f * (Stage.Player.IsOnFire ? 1f : 0.5f))
+				if (playerDistance < GameGlobals.VictimVisionDistance * (Stage.Player.IsOnFire ? 1f : 0.5f))
 				{
 					// The push is strongest up close and fades linearly to zero at 4 units.
-					wantedDirection -= awayDirection * (1f - playerDistance / 4f);
+					wantedDirection -= awayDirection * (1f - playerDistance / GameGlobals.VictimVisionDistance);
 				}
 
 				if (!wantedDirection.ZeroLength())
@@ -237,14 +237,14 @@ namespace Inflamous.Logic
 				// Burning victims always run at a fixed speed of 3, or 3.75 for wind; a stopped
 				// victim gets a random heading.
 				entityBody.LinearVelocity = GameMath.ZeroLength(entityBody.LinearVelocity)
-					? GameMath.VectorFromAngle(GameMath.RandomAngle(), (isWind ? 1.25f : 1f) * 3f)
-					: GameMath.VectorSetLength(entityBody.LinearVelocity, (isWind ? 1.25f : 1f) * 3f);
+					? GameMath.VectorFromAngle(GameMath.RandomAngle(), (isWind ? GameGlobals.WindSpeedFactor : 1f) * GameGlobals.VictimOnFireSpeed)
+					: GameMath.VectorSetLength(entityBody.LinearVelocity, (isWind ? GameGlobals.WindSpeedFactor : 1f) * GameGlobals.VictimOnFireSpeed);
 
 				if (!IsDead)
 					this.SetOrientation(entityBody.LinearVelocity);
 
 				// Burning lasts 5 seconds, then the victim dies.
-				if (onFireMs >= 5000)
+				if (onFireMs >= GameGlobals.VictimOnFireDuration)
 					Die();
 			}
 		}
@@ -275,9 +275,9 @@ namespace Inflamous.Logic
 
 			// Firemen shoot at most once every 3 seconds, at the player or the first burning
 			// victim in range.
-			if (IsFireman && Stage.Timer.TimeSince(lastFiremanShot) >= 3000)
+			if (IsFireman && Stage.Timer.TimeSince(lastFiremanShot) >= GameGlobals.FiremanShotInterval)
 			{
-				List<Entity> nearby = Stage.EntityHash.GetNearEntities(this, 2.5f, true);
+				List<Entity> nearby = Stage.EntityHash.GetNearEntities(this, GameGlobals.FiremanShotRange, true);
 
 				Victim victim;
 				foreach (Entity nearEntity in nearby)
@@ -326,9 +326,9 @@ namespace Inflamous.Logic
 			awayDirection.Normalize();
 
 			// The player only scares victims from 2 units away, or from 4 units while on fire.
-			if (playerDistance <= 4f * (Stage.Player.IsOnFire ? 1f : 0.5f)) // 4 = effect range
+			if (playerDistance <= GameGlobals.VictimVisionDistance * (Stage.Player.IsOnFire ? 1f : 0.5f))
 			{
-				wantedDirection -= awayDirection * (1f - playerDistance / 4f);
+				wantedDirection -= awayDirection * (1f - playerDistance / GameGlobals.VictimVisionDistance);
 			}
 
 			// colide, go around
@@ -371,15 +371,15 @@ namespace Inflamous.Logic
 
 						away2Direction.Normalize();
 
-						if (dist <= 4f)
+						if (dist <= GameGlobals.VictimVisionDistance)
 						{
-							wantedDirection -= away2Direction * (1f - dist / 4f);
+							wantedDirection -= away2Direction * (1f - dist / GameGlobals.VictimVisionDistance);
 						}
 					}
 				}
 
 			// crowd to flock with same type
-			List<Entity> nearby = Stage.EntityHash.GetNearEntities(this, 4);
+			List<Entity> nearby = Stage.EntityHash.GetNearEntities(this, GameGlobals.VictimVisionDistance);
 			if (nearby.Count > 0)
 			{
 				Vector2 lastFlockDir = Vector2.Zero;
@@ -414,7 +414,7 @@ namespace Inflamous.Logic
 						{
 							awayDist = awayMovement.Length();
 							awayMovement.Normalize();
-							wantedDirection -= awayMovement * (1f - awayDist / 4f);
+							wantedDirection -= awayMovement * (1f - awayDist / GameGlobals.VictimVisionDistance);
 						}
 
 						flockDirCount++;
@@ -438,12 +438,12 @@ namespace Inflamous.Logic
 					flee.Normalize();
 
 				// limit movement
-				desiredMovement = (flee * 2f) + (lastFlockDir) * 1f;
+				desiredMovement = (flee * GameGlobals.FlockFleeWeight) + (lastFlockDir) * GameGlobals.FlockSeparateWeight;
 				
 				if(desiredMovement.Length() > 1f)
 					desiredMovement.Normalize();
 
-				desiredMovement = desiredMovement * 2f;
+				desiredMovement = desiredMovement * GameGlobals.VictimMaxSpeed;
 			}
 			else
 			{
@@ -457,24 +457,24 @@ namespace Inflamous.Logic
 				if (flee.LengthSquared() > 1)
 					flee.Normalize();
 
-				desiredMovement = (flee) * 2f;
+				desiredMovement = (flee) * GameGlobals.VictimMaxSpeed;
 			}
 
 			
 
 			// move sometimes, even when nothing around
-			if (desiredMovement.Length() < 0.75f)
+			if (desiredMovement.Length() < GameGlobals.VictimErrandMinSpeed)
 			{
 				// no need for a fancy moving, since they stick to the wall all the time
 				if (errandSwitchTime < Stage.Timer.TotalTime)
 				{
 					errandArgumentSpeed *= -1;
 					// Wander turn direction flips every 1 to 6 seconds.
-					errandSwitchTime = Stage.Timer.TotalTime + 1000 + (long)GameMath.Random.Next(5000);
+					errandSwitchTime = Stage.Timer.TotalTime + GameGlobals.VictimErrandMinSwitchInterval + GameMath.Random.Next(GameGlobals.VictimErrandRandomSwitchInterval);
 				}
 
 				errandArgument += errandArgumentSpeed * Stage.Timer.LastIntervalSeconds;
-				desiredMovement = GameMath.VectorFromAngle(errandArgument) * 0.75f;
+				desiredMovement = GameMath.VectorFromAngle(errandArgument) * GameGlobals.VictimErrandSpeed;
 			}
 
 			// The flee vector decays toward zero over time; this uses the default timer, not the

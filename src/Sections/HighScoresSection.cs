@@ -54,8 +54,8 @@ namespace Inflamous.Sections {
 
             levels.Options.Clear();
             // Always 50 levels, option values 1 to 50 with labels like "7 / 50".
-            for (int i = 0; i < 50; i++)
-                levels.addOption(i + 1, string.Format("{0} / {1}", GameMath.IntToString(i + 1), GameMath.IntToString(50)));
+            for (int i = 0; i < Logic.Mode.Campaign.CampaignGameData.REAL_STAGE_COUNT; i++)
+                levels.addOption(i + 1, string.Format("{0} / {1}", GameMath.IntToString(i + 1), GameMath.IntToString(Logic.Mode.Campaign.CampaignGameData.REAL_STAGE_COUNT)));
 
             // CurrentOption is set to 1 after filling; check whether it names the first level by
             // value or by index.

@@ -183,12 +183,12 @@ namespace Inflamous.Items.Game
                 // The player.IsAlive test is already guaranteed by the enclosing condition.
                 if (player.IsRecoveringFlame && !stage.IsPaused && player.IsAlive)
                 {
-                    if (player.FlameLeft < 30f)
+                    if (player.FlameLeft < Logic.GameGlobals.PlayerFlameLength)
                     {
                         refillParticles.Visible = true;
                         // Pitch rises with the tank: FlameLeft 0 gives 0.8, 15 gives 1.2, and it
                         // approaches 1.6 near the 30 cut-off.
-                        recoverGasAudio.Speed = 0.8f + player.FlameLeft / 30f * 0.8f;
+                        recoverGasAudio.Speed = 0.8f + player.FlameLeft / Logic.GameGlobals.PlayerFlameLength * 0.8f;
                         recoverGasAudio.Start();
                         wasRecoveringFlame = true;
                     }

@@ -58,7 +58,7 @@ namespace Inflamous.Items.Game.HUD
         {
             // FlameLeft runs 0 to 30 (Player clamps it), so the ratio runs 0 to 1; at 15 flame it
             // is 0.5.
-            float flameRatio = stage.Player.FlameLeft / 30f;
+            float flameRatio = stage.Player.FlameLeft / GameGlobals.PlayerFlameLength;
 
             //emitter
             float xSize = 222 * flameRatio;

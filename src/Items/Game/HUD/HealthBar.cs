@@ -45,7 +45,7 @@ namespace Inflamous.Items.Game.HUD
 		protected override void DoUpdate()
 		{
 			// Assumes health runs from 0 to 10, so proc is the fraction left.
-			float proc = this.stage.Player.HealthLeft / 10f;
+			float proc = this.stage.Player.HealthLeft / GameGlobals.PlayerHealth;
 			float toMove = 222f * proc;
 			// The 34 units are the bar's end caps; they are added only when some health remains,
 			// so an empty bar collapses to width 0. Example: health 5 gives 222 * 0.5 + 34 = 145.

@@ -30,7 +30,7 @@ namespace Inflamous.Logic.Mode.Campaign
             get
             {
                 if (Guide.IsTrialMode)
-                    return 10;
+                    return GameGlobals.TRIAL_MAX_LEVEL;
                 else
                     return REAL_STAGE_COUNT;
             }
