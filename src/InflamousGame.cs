@@ -259,7 +259,7 @@ namespace Inflamous
             {
                 // Section 0 is the main menu; any ID not listed here, including Playing, is
                 // handled by the base class.
-                case 0:
+                case (int)GameSections.MainMenu:
                     return new Sections.MainMenuSection();
                 case ExtendedGameState.Loading:
                     return new Sections.LoadingSection();

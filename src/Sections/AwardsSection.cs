@@ -14,7 +14,7 @@ using Microsoft.Xna.Framework;
 namespace Inflamous.Sections {
     class AwardsSection : GUISection {
         public AwardsSection(PlayerIndex playerIndex)
-            : base(9, new Layout(LanguageManager.Texts["AWARDS_TITLE"], ExtendedGameTemplate.Template)) {
+            : base(ExtendedGameState.Awards, new Layout(LanguageManager.Texts["AWARDS_TITLE"], ExtendedGameTemplate.Template)) {
                 // Paired with the removal in Dispose so the background is not left stacked.
                 Engine.Game.AddExtraSection(BGSection.Instance);
 
@@ -45,8 +45,7 @@ namespace Inflamous.Sections {
         }
 
         void Back() {
-            // Returns to section 8, matching the Extras route from the main menu.
-            Engine.Game.NextGameSectionId = 8;
+            Engine.Game.NextGameSectionId = (uint)ESections.EXTRAS;
         }
 
         public override void MainLoop() {

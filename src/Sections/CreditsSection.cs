@@ -43,7 +43,7 @@ namespace Inflamous.Sections
         private Credits credits;
 
         public CreditsSection()
-            : base(12, new Layout(LanguageManager.Texts["CREDITS_TITLE"], ExtendedGameTemplate.Template))
+            : base((uint)ESections.CREDITS, new Layout(LanguageManager.Texts["CREDITS_TITLE"], ExtendedGameTemplate.Template))
         {
             // Paired with RemoveExtraSection in Dispose.
             Engine.Game.AddExtraSection(BGSection.Instance);

@@ -15,7 +15,7 @@ using Inflamous.Scores;
 namespace Inflamous.Sections {
     class HighScoresSection : GUISection {
         public HighScoresSection()
-            : base(11, "HighScores") {
+            : base((uint)ESections.HIGHSCORES, "HighScores") {
 
             Engine.Game.AddExtraSection(BGSection.Instance);
 

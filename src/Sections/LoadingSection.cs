@@ -35,7 +35,7 @@ namespace Inflamous.Sections
         public LoadingSection()
             : base((int)InflamousGame.Screens.LoadStage, new Layout(LanguageManager.Texts["LOADING_TITLE"], ExtendedGameTemplate.Template))
         {
-            ((BaseGame)Engine.Game).AddExtraSection(BGSection.Instance);
+            Engine.Game.AddExtraSection(BGSection.Instance);
 
             loader = new StageLoader(Layout);
             // With no confirm needed, the vibration in OnFinishLoad never fires.
@@ -50,12 +50,12 @@ namespace Inflamous.Sections
         private void OnInteraction()
         {
             accepted = true;
-            ((BaseGame)Engine.Game).NextGameSection = loader.LoadedSection;
+            Engine.Game.NextGameSection = loader.LoadedSection;
         }
 
         void OnLoadError()
         {
-            ((BaseGame)Engine.Game).GoToMainMenu();
+            Engine.Game.GoToMainMenu();
         }
 
         void OnFinishLoad()
@@ -104,7 +104,7 @@ namespace Inflamous.Sections
                 }
                 catch (Exception) { }
             }
-            ((BaseGame)Engine.Game).RemoveExtraSection(BGSection.Instance);
+            Engine.Game.RemoveExtraSection(BGSection.Instance);
 
             base.Dispose();
         }

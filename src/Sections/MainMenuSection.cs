@@ -27,7 +27,7 @@ namespace Inflamous.Sections {
     class MainMenuSection : GUISection {
 
         public MainMenuSection()
-            : base(0, "MainMenu") {
+            : base((int)InflamousGame.GameSections.MainMenu, "MainMenu") {
             
             // The shared background section is added here and removed in Dispose; both must stay
             // paired.
@@ -85,8 +85,7 @@ namespace Inflamous.Sections {
 
         void ExtrasButtonClick(Button button, PlayerIndex whoPressed) {
             Controls.SetIndex(whoPressed);
-            // Section id 8 is the destination Back also uses from the awards screen.
-            Engine.Game.NextGameSectionId = 8;
+            Engine.Game.NextGameSectionId = (uint)ESections.EXTRAS;
         }
 
         void OnExitDialog(DialogResult result, PlayerIndex whoPressed) {

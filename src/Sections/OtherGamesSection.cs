@@ -16,16 +16,15 @@ using Inflamous.Template;
 namespace Inflamous.Sections
 {
     /// <summary>
-    /// This is section 10: a scrolling list of other titles. Both cancel routes return to section
-    /// 8.
+    /// A scrolling list of other titles. Both cancel routes return to Extras.
     /// </summary>
     class OtherGamesSection : GUISection
     {
         private OtherGames og;
         private ButtonInstructions instructions;
-        public OtherGamesSection() : base(10, new Layout(LanguageManager.Texts["OTHER_GAMES_TITLE"], ExtendedGameTemplate.Template))
+        public OtherGamesSection() : base((uint)ESections.OTHERGAMES, new Layout(LanguageManager.Texts["OTHER_GAMES_TITLE"], ExtendedGameTemplate.Template))
         {
-            ((BaseGame)Engine.Game).AddExtraSection(BGSection.Instance);
+            Engine.Game.AddExtraSection(BGSection.Instance);
             Layout.OnCancel += LayoutCancel;
 
             og = new OtherGames(Layout);
@@ -93,7 +92,7 @@ namespace Inflamous.Sections
 
         void Back()
         {
-            ((BaseGame)Engine.Game).NextGameSectionId = 8;
+            Engine.Game.NextGameSectionId = (uint)ESections.EXTRAS;
         }
 
         public override void  MainLoop()
@@ -110,7 +109,7 @@ namespace Inflamous.Sections
         /// </summary>
         public override void Dispose()
         {
-            ((BaseGame)Engine.Game).RemoveExtraSection(BGSection.Instance);
+            Engine.Game.RemoveExtraSection(BGSection.Instance);
             base.Dispose();
         }
     }

@@ -30,11 +30,11 @@ namespace Inflamous.Sections
         #region CONSTRUCTION
 
         /// <summary>
-        /// This is section 7. Every exit path goes through GoBack, which always selects section 8.
+        /// Every exit path goes through GoBack, which always returns to Extras.
         /// </summary>
-        public SettingsSection() : base(7, "Settings")
+        public SettingsSection() : base((uint)ESections.SETTINGS, "Settings")
         {
-            ((BaseGame)Engine.Game).AddExtraSection(BGSection.Instance);
+            Engine.Game.AddExtraSection(BGSection.Instance);
             FillVolumes();
             FillVibration();
 
@@ -131,7 +131,7 @@ namespace Inflamous.Sections
             Selector selVib = Layout.GetControl(VibrationSelector) as Selector;
             Gamepad.VibrationEnabled = selVib.CurrentOption == 1;
             GameConfig.SaveConfig();
-            ((BaseGame)Engine.Game).NextGameSectionId = 8;
+            Engine.Game.NextGameSectionId = (uint)ESections.EXTRAS;
         }
         #endregion
 
@@ -153,7 +153,7 @@ namespace Inflamous.Sections
         /// </summary>
         public override void Dispose()
         {
-            ((BaseGame)Engine.Game).RemoveExtraSection(BGSection.Instance);
+            Engine.Game.RemoveExtraSection(BGSection.Instance);
             base.Dispose();
         }
         #endregion

@@ -48,7 +48,7 @@ namespace Inflamous.Sections
         bool guideCausedPause = false;
 
         public StageSection(Logic.Stage stage)
-            : base(5)
+            : base(ExtendedGameState.Playing)
         {
             // Saving is disabled for the whole stage and turned back on in Dispose.
             StorageManager.Instance.SaveEnabled = false;
@@ -235,7 +235,7 @@ namespace Inflamous.Sections
         {
             if (action == HUDScene.EFinishAction.Exit)
             {
-                ((BaseGame)Engine.Game).NextGameSectionId = (int)InflamousGame.GameSections.MainMenu;
+                Engine.Game.NextGameSectionId = (int)InflamousGame.GameSections.MainMenu;
                 return;
             }
             var finish = false;
@@ -267,12 +267,12 @@ namespace Inflamous.Sections
                     // The Exit test here never holds, because Exit already returned above.
                     if (finish || action == HUDScene.EFinishAction.Exit)
                     {
-                        ((BaseGame)Engine.Game).NextGameSection = new StageSelectSection(finish);
+                        Engine.Game.NextGameSection = new StageSelectSection(finish);
                     }
                     else
                     {
                         GameManager.StartGame();
-                        ((BaseGame)Engine.Game).NextGameSectionId = (int)InflamousGame.Screens.LoadStage;
+                        Engine.Game.NextGameSectionId = (int)InflamousGame.Screens.LoadStage;
                     }
                     break;                
             }

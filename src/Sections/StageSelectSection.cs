@@ -50,7 +50,7 @@ namespace Inflamous.Sections
         public StageSelectSection()
             : base((int)InflamousGame.Screens.StageSelect, "StageSelect")
         {
-            ((BaseGame)Engine.Game).AddExtraSection(BGSection.Instance);
+            Engine.Game.AddExtraSection(BGSection.Instance);
 
             trialMode = Guide.IsTrialMode;
 
@@ -115,7 +115,7 @@ namespace Inflamous.Sections
 
         void GoBack()
         {
-            ((BaseGame)Engine.Game).NextGameSectionId = (int)InflamousGame.Screens.Start;
+            Engine.Game.NextGameSectionId = (int)InflamousGame.Screens.Start;
         }
 
         void StartButtonClick(Button button, PlayerIndex whoPressed)
@@ -137,7 +137,7 @@ namespace Inflamous.Sections
             // preparing the round.
             GameManager.StartGame();
 
-            ((BaseGame)Engine.Game).NextGameSectionId = (int)InflamousGame.Screens.LoadStage;
+            Engine.Game.NextGameSectionId = (int)InflamousGame.Screens.LoadStage;
         }
 
         public override void MainLoop()
@@ -167,7 +167,7 @@ namespace Inflamous.Sections
         /// </summary>
         public override void Dispose()
         {
-            ((BaseGame)Engine.Game).RemoveExtraSection(BGSection.Instance);
+            Engine.Game.RemoveExtraSection(BGSection.Instance);
  	        base.Dispose();
         }
     }

@@ -41,7 +41,7 @@ namespace Inflamous.Sections
         private const string MainGroup = "MainGroup";
 
         public StatsSection(PlayerIndex playerIndex)
-            : base(15, new Layout(LanguageManager.Texts["STATS_TITLE"], ExtendedGameTemplate.Template))
+            : base(ExtendedGameState.Stats, new Layout(LanguageManager.Texts["STATS_TITLE"], ExtendedGameTemplate.Template))
         {
             Engine.Game.AddExtraSection(BGSection.Instance);
 
