@@ -61,7 +61,7 @@ namespace Inflamous.Scores
         public override void NotifyScores(PlayerIndex who)
         {
             // Every call unlocks the award before the scores are sent by the base class.
-            AwardManager.Instance.UnlockAward(who, "brag_rights");
+            AwardManager.Instance.UnlockAward(who, GameAwards.BragRights);
 
             base.NotifyScores(who);
         }

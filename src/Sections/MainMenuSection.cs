@@ -154,7 +154,7 @@ namespace Inflamous.Sections {
             if (!Guide.IsTrialMode) {
                 for (int i = 0; i < 4; i++) {
                     if (Player.IsSignedIn((PlayerIndex)i))
-                        Quasar.GameUtils.Awards.AwardManager.Instance.UnlockAward((PlayerIndex)i, "thank_you");
+                        Quasar.GameUtils.Awards.AwardManager.Instance.UnlockAward((PlayerIndex)i, GameAwards.ThankYou);
                 }
             }
 

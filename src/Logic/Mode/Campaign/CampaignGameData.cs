@@ -103,16 +103,16 @@ namespace Inflamous.Logic.Mode.Campaign
             // dash of a round.
             if (dashUsedTimes > REAL_STAGE_COUNT)
             {
-                AwardManager.Instance.UnlockAward(p.Owner, "somebody_stop_me");
+                AwardManager.Instance.UnlockAward(p.Owner, GameAwards.SomebodyStopMe);
             }
 
-            AwardManager.Instance.IncAwardProgress(p.Owner, "marathon", 1);
+            AwardManager.Instance.IncAwardProgress(p.Owner, GameAwards.Marathon, 1);
         }
 
         void OnElevatorDisable(Stage s, Elevator e)
         {
-            StatsManager.Instance.IncStatProgress(s.Player.Owner, "elevators_off", 1);
-            AwardManager.Instance.IncAwardProgress(s.Player.Owner, "use_the_stairs", 1);
+            StatsManager.Instance.IncStatProgress(s.Player.Owner, GameStats.ElevatorsSwitchedOff, 1);
+            AwardManager.Instance.IncAwardProgress(s.Player.Owner, GameAwards.UseTheStairs, 1);
             // The win condition is every victim gone and every elevator off, so it is checked
             // after both kinds of event; either can be the last one.
             if (this.Stage.VictimsAlive == 0 && this.Stage.ElevatorsActive == 0)
@@ -121,30 +121,30 @@ namespace Inflamous.Logic.Mode.Campaign
 
         void OnOilPatchSetFire(Stage s, OilPatch op)
         {
-            StatsManager.Instance.IncStatProgress(s.Player.Owner, "patches_burnt", 1);
-            AwardManager.Instance.IncAwardProgress(s.Player.Owner, "sticky_floor", 1);
+            StatsManager.Instance.IncStatProgress(s.Player.Owner, GameStats.PatchesBurnt, 1);
+            AwardManager.Instance.IncAwardProgress(s.Player.Owner, GameAwards.StickyFloor, 1);
         }
 
         void OnSprinklerDisable(Stage s, Sprinkler sp)
         {
-            StatsManager.Instance.IncStatProgress(s.Player.Owner, "sprinklers_off", 1);
-            AwardManager.Instance.IncAwardProgress(s.Player.Owner, "faulty_sprinklers", 1);
+            StatsManager.Instance.IncStatProgress(s.Player.Owner, GameStats.SprinklersSwitchedOff, 1);
+            AwardManager.Instance.IncAwardProgress(s.Player.Owner, GameAwards.FaultySprinklers, 1);
         }
 
         void OnVictimSetFire(Stage s, Victim victim)
         {
-            StatsManager.Instance.IncStatProgress(s.Player.Owner, "victims_on_fire", 1);
-            AwardManager.Instance.IncAwardProgress(s.Player.Owner, "inferno", 1);
-            AwardManager.Instance.IncAwardProgress(s.Player.Owner, "burn_them_all", 1);
+            StatsManager.Instance.IncStatProgress(s.Player.Owner, GameStats.VictimsSetOnFire, 1);
+            AwardManager.Instance.IncAwardProgress(s.Player.Owner, GameAwards.Inferno, 1);
+            AwardManager.Instance.IncAwardProgress(s.Player.Owner, GameAwards.BurnThemAll, 1);
             if (victim.IsFireman)
             { 
-                StatsManager.Instance.IncStatProgress(s.Player.Owner, "firemen_on_fire", 1);
-                AwardManager.Instance.IncAwardProgress(s.Player.Owner, "fireman_on_fire", 1);
+                StatsManager.Instance.IncStatProgress(s.Player.Owner, GameStats.FiremenSetOnFire, 1);
+                AwardManager.Instance.IncAwardProgress(s.Player.Owner, GameAwards.FiremanOnFire, 1);
             }
             if (victim.IsWind)
             {
-                StatsManager.Instance.IncStatProgress(s.Player.Owner, "wind_on_fire", 1);
-                AwardManager.Instance.IncAwardProgress(s.Player.Owner, "no_smoking", 1);
+                StatsManager.Instance.IncStatProgress(s.Player.Owner, GameStats.WindSetOnFire, 1);
+                AwardManager.Instance.IncAwardProgress(s.Player.Owner, GameAwards.NoSmoking, 1);
             }
 
             // Records that at least one victim burned, so dying afterwards does not grant
@@ -157,21 +157,21 @@ namespace Inflamous.Logic.Mode.Campaign
 
         void OnVictimClearFire(Stage s, Victim victim)
         {
-            StatsManager.Instance.IncStatProgress(s.Player.Owner, "fires_extinguished", 1);
+            StatsManager.Instance.IncStatProgress(s.Player.Owner, GameStats.FiresExtinguished, 1);
         }
 
         void OnPlayerSetWet(Stage stage, Player player)
         {
-            StatsManager.Instance.IncStatProgress(player.Owner, "wet_times", 1);
+            StatsManager.Instance.IncStatProgress(player.Owner, GameStats.WetTimes, 1);
 
         }
 
         void OnPlayerDeath(Stage stage, Player player)
         {
-            StatsManager.Instance.IncStatProgress(player.Owner, "death_count", 1);
+            StatsManager.Instance.IncStatProgress(player.Owner, GameStats.DeathCount, 1);
 
             if (!victimSetOnFire)
-                AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, "wet_powder");
+                AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, GameAwards.WetPowder);
 
             // Any player death ends the stage; FinishStage then works out won or lost from what is
             // left.
@@ -191,11 +191,11 @@ namespace Inflamous.Logic.Mode.Campaign
                     break;
                 case StageState.Playing:
                     if (this.Stage.VictimsOnFire >= 15)
-                        AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, "its_a_party");
+                        AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, GameAwards.ItsAParty);
 
                     // Adds the timer's last interval to "napalm" on each playing frame, so
                     // progress follows time spent playing.
-                    AwardManager.Instance.IncAwardProgress(this.Stage.Player.Owner, "napalm", (uint)this.Stage.Timer.LastInterval);
+                    AwardManager.Instance.IncAwardProgress(this.Stage.Player.Owner, GameAwards.Napalm, (uint)this.Stage.Timer.LastInterval);
                     break;
             }
         }
@@ -205,27 +205,27 @@ namespace Inflamous.Logic.Mode.Campaign
         protected virtual void LevelPassed()
         {
             if (CurrentLevel == 1)
-                AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, "first_blood");
+                AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, GameAwards.FirstBlood);
 
             // Times are in the timer's units measured from stage start; for example, 5000 is the
             // limit for level 2 and 20000 for level 30.
             if (CurrentLevel == 2 && this.Stage.Timer.TimeSince(this.Stage.StageStartTime) < 5000)
-                AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, "short_fuse");
+                AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, GameAwards.ShortFuse);
 
             if (CurrentLevel == 30 && this.Stage.Timer.TimeSince(this.Stage.StageStartTime) < 20000)
-                AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, "fast_like_hell");
+                AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, GameAwards.FastLikeHell);
 
             if (CurrentLevel == 45 && dashUsedTimes == 0)
-                AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, "slow_and_steady");
+                AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, GameAwards.SlowAndSteady);
 
             if (CurrentLevel == 10)
-                AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, "warming_up");
+                AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, GameAwards.WarmingUp);
 
             if (CurrentLevel == 25)
-                AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, "hot_stuff");
+                AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, GameAwards.HotStuff);
 
             if (CurrentLevel == 50)
-                AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, "hell_on_earth");
+                AwardManager.Instance.UnlockAward(this.Stage.Player.Owner, GameAwards.HellOnEarth);
 
             // Unlocks the next level only when the current one is the highest unlocked, so
             // replaying an earlier level never skips ahead; the config is saved right away.
@@ -257,13 +257,13 @@ namespace Inflamous.Logic.Mode.Campaign
             base.Stage.FinishStage();
             wonLevel = this.Stage.VictimsAlive == 0 && this.Stage.ElevatorsActive == 0;
 
-            StatsManager.Instance.IncStatProgress(this.Stage.Player.Owner, "play_time", (uint)this.Stage.Timer.TimeSince(this.Stage.StageStartTime));
-            StatsManager.Instance.IncStatProgress(this.Stage.Player.Owner, "played_games", 1);
+            StatsManager.Instance.IncStatProgress(this.Stage.Player.Owner, GameStats.Playtime, (uint)this.Stage.Timer.TimeSince(this.Stage.StageStartTime));
+            StatsManager.Instance.IncStatProgress(this.Stage.Player.Owner, GameStats.PlayedGames, 1);
 
             if (wonLevel)
-                StatsManager.Instance.IncStatProgress(this.Stage.Player.Owner, "won_games", 1);
+                StatsManager.Instance.IncStatProgress(this.Stage.Player.Owner, GameStats.WonGames, 1);
             else
-                StatsManager.Instance.IncStatProgress(this.Stage.Player.Owner, "failed_games", 1);
+                StatsManager.Instance.IncStatProgress(this.Stage.Player.Owner, GameStats.FailedGames, 1);
 
 
             if (wonLevel)
