@@ -161,10 +161,9 @@ namespace Inflamous.Logic
         public void SetIsWet()
         {
             //cannot re-wet
-            bool bWasWet = false;
             // The wet state is read before the timestamp is refreshed, so OnSetWet fires only on
             // the change from dry to wet.
-            bWasWet = IsWet;
+            bool bWasWet = IsWet;
 
             wetTime = Stage.Timer.TotalTime;
             

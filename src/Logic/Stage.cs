@@ -363,7 +363,7 @@ namespace Inflamous.Logic {
 				case StageState.Starting:
 					// Computed before this frame's press is counted, so rumble strength lags one
 					// press behind; with 10 presses needed, 4 presses give 0.4.
-					float vibra = ((float)startButtonPresses) / ((float)StartButtonPressesNeeded);
+					float vibra = (float)startButtonPresses / StartButtonPressesNeeded;
 					if(Controls.ButtonA(player.Owner)) {
 						startButtonPresses++;
 						if ( OnReadyPress != null ) {

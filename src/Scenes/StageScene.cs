@@ -213,7 +213,7 @@ namespace Inflamous.Scenes
             readyAudio.Start();
             // Gas volume rises linearly from 0.2 to 1.0 with ready presses, e.g. 2 of 4 presses
             // gives 0.6, and the sound stops once the required count is reached.
-            this.gasAudio.Volume = 0.2f + ((float)stage.StartButtonPresses / (float)stage.StartButtonPressesNeeded) * 0.8f;
+            this.gasAudio.Volume = 0.2f + ((float)stage.StartButtonPresses / stage.StartButtonPressesNeeded) * 0.8f;
             if(stage.StartButtonPresses >= stage.StartButtonPressesNeeded)
                 this.gasAudio.Stop();
         }
@@ -228,8 +228,7 @@ namespace Inflamous.Scenes
         {
             VictimItem v;
             // Removal of an id that has no entry in the map does nothing.
-            bool remove = victims.TryGetValue(victim.Id, out v);
-            if (remove)
+            if (victims.TryGetValue(victim.Id, out v))
             {
                 smokeDissapear.Burst(victim.WorldPosition);
                 victims.Remove(victim.Id);

@@ -40,8 +40,8 @@ namespace Inflamous.Scores
             {
                 // Every division truncates. For example, score 7000 at level 3 gives 3000, and
                 // When.Ticks and the gamer hash add their own truncated parts.
-                long result = Score * (long)Level / 7
-                        + When.Ticks / (long)13687124537
+                long result = Score * Level / 7
+                        + When.Ticks / 13687124537
                         + Gamer.Aggregate(0, (hash, c) => hash * 31 + c) / 4;
 
                 return result;

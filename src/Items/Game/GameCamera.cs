@@ -89,7 +89,7 @@ namespace Inflamous.Items.Game
 			{
 				// While the stage is starting, the shake grows with the fraction of start presses
 				// made.
-				tremble = (float)stage.StartButtonPresses / (float)stage.StartButtonPressesNeeded;
+				tremble = (float)stage.StartButtonPresses / stage.StartButtonPressesNeeded;
 			}
 
 			tremble = GameMath.Damping(tremble, 0, 0.95f);

@@ -105,8 +105,6 @@ namespace Inflamous.Template.Controls
             {
                 case GameMode.CampaignSolo:
                 case GameMode.CampaignCoop:
-                    CampaignGameData game = (CampaignGameData)GameManager.CurrentGame;
-
                     for (uint i = 1; i <= CampaignGameData.StageCount; i++)
                     {
                         this.addOption((int)i, CampaignGameData.GetNameForLevel(i));

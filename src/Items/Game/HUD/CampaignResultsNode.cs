@@ -157,8 +157,6 @@ namespace Inflamous.Items.Game.HUD
             gameOverSplat.Text = LanguageExtender.Translate(game.WonLevel ? "LEVEL_COMPLETE" : "LEVEL_FAILED");
             gameOverSplat.DoSplat();
 
-            GameConfig config = GameManager.CurrentConfig;
-
             // The division by 1000 turns the timer difference into seconds, and a negative result
             // is clamped to 0. For example, 125000 becomes 125 s and shows as "02:05". Minutes are
             // not capped: 6000 s shows as "100:00".
@@ -269,7 +267,6 @@ namespace Inflamous.Items.Game.HUD
 
                     CampaignGameData game = GameManager.CurrentGame as CampaignGameData;
                     bool won = game.WonLevel;
-                    GameConfig config = GameManager.CurrentConfig;
 
                     // This restores the legend, which is kept at alpha 0 during the delay.
                     buttonsText.Diffuse = Vector3.One;
