@@ -128,11 +128,11 @@ namespace Inflamous.Logic
                 // section of their own.
                 foreach (XElement XSwitch in XSprinklers.Elements("SprinklerSwitch"))
                 {
-                    SprinklerSwitchData styData = new SprinklerSwitchData();
+                    SprinklerSwitchData switchData = new SprinklerSwitchData();
 
-                    styData.position = XSwitch.ParseXMLVector2Attribute("position");
-                    styData.id = XSwitch.ParseXMLIntAttribute("id");
-                    def.sprinklerSwitchs.Add(styData);
+                    switchData.position = XSwitch.ParseXMLVector2Attribute("position");
+                    switchData.id = XSwitch.ParseXMLIntAttribute("id");
+                    def.sprinklerSwitchs.Add(switchData);
                 }
             }
             // The XML element is spelled "OilPatches" even though the property is OilPatchs.
@@ -189,11 +189,11 @@ namespace Inflamous.Logic
                 // Elevator switches live inside the Elevators element.
                 foreach (XElement XSwitch in XElevators.Elements("ElevatorSwitch"))
                 {
-                    ElevatorSwitchData styData = new ElevatorSwitchData();
+                    ElevatorSwitchData switchData = new ElevatorSwitchData();
 
-                    styData.position = XSwitch.ParseXMLVector2Attribute("position");
-                    styData.id = XSwitch.ParseXMLIntAttribute("id");
-                    def.elevatorSwitchs.Add(styData);
+                    switchData.position = XSwitch.ParseXMLVector2Attribute("position");
+                    switchData.id = XSwitch.ParseXMLIntAttribute("id");
+                    def.elevatorSwitchs.Add(switchData);
                 }
             }
 

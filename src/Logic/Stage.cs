@@ -236,9 +236,9 @@ namespace Inflamous.Logic {
 				oilPatches.Add(op);
 			}
 			foreach ( Vector2 p in ld.GasCans ) {
-				GasCan op = new GasCan(this);
-				op.Init(p);
-				gasCans.Add(op);
+				GasCan gc = new GasCan(this);
+				gc.Init(p);
+				gasCans.Add(gc);
 			}
 
 			foreach ( LevelDefinition.ElevatorData ed in ld.Elevators ) {

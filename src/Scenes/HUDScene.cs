@@ -78,13 +78,13 @@ namespace Inflamous.Scenes
                 case GameMode.CampaignSolo:
                 case GameMode.CampaignCoop:
 
-                    CampaignResultsNode z = new CampaignResultsNode(stage);
+                    CampaignResultsNode resultsNode = new CampaignResultsNode(stage);
                     // The results node's choice is passed on through OnFinishConfirm to whoever
                     // listens on this scene.
-                    z.OnConfirm += new CampaignResultsNode.FinishConfirmation(this.OnConfirm);
-                    z.Show();
+                    resultsNode.OnConfirm += new CampaignResultsNode.FinishConfirmation(this.OnConfirm);
+                    resultsNode.Show();
 
-                    this.Add(z);
+                    this.Add(resultsNode);
 
                     break;
             }

@@ -96,22 +96,22 @@ namespace Inflamous.Sections {
         }
 
         void OnLevelChange(Selector selectorChanged, int selection, string value) {
-            LeveledHighScores myLayout = Layout.GetControl(HighScores) as LeveledHighScores;
-            if (myLayout == null) {
+            LeveledHighScores scores = Layout.GetControl(HighScores) as LeveledHighScores;
+            if (scores == null) {
                 return;
             }
 
             // Selection is the option value 1 to 50, cast straight to the level number.
-            myLayout.Level = (uint)selection;
+            scores.Level = (uint)selection;
         }
 
         void OnPageChange(Selector selectorChanged, int selection, string value) {
-            LeveledHighScores myLayout = Layout.GetControl(HighScores) as LeveledHighScores;
-            if (myLayout == null) {
+            LeveledHighScores scores = Layout.GetControl(HighScores) as LeveledHighScores;
+            if (scores == null) {
                 return;
             }
 
-            myLayout.CurrentPage = selection;
+            scores.CurrentPage = selection;
         }
 
         bool OnCancel(Group g, PlayerIndex whoPressed) {
@@ -134,7 +134,7 @@ namespace Inflamous.Sections {
                 ShowWarning();
             }
 
-            LeveledHighScores myLayout;
+            LeveledHighScores scores;
             foreach (SignedInGamer gamer in Gamer.SignedInGamers) {
                 gamer.Presence.PresenceMode = GamerPresenceMode.SurvivalMode;
             }
@@ -143,16 +143,16 @@ namespace Inflamous.Sections {
             // reported.
             PlayerIndex index = PlayerIndex.One;
             if (Controls.ButtonX(ref index)) {
-                myLayout = Layout.GetControl(HighScores) as LeveledHighScores;
-                if (myLayout != null) {
-                    myLayout.goToFirstResult(index);
+                scores = Layout.GetControl(HighScores) as LeveledHighScores;
+                if (scores != null) {
+                    scores.goToFirstResult(index);
                 }
             }
 
             if (Controls.ButtonY(ref index)) {
-                myLayout = Layout.GetControl(HighScores) as LeveledHighScores;
-                if (myLayout != null) {
-                    myLayout.NotifyScores(index);
+                scores = Layout.GetControl(HighScores) as LeveledHighScores;
+                if (scores != null) {
+                    scores.NotifyScores(index);
                 }
             }
 

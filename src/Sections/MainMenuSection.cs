@@ -109,10 +109,10 @@ namespace Inflamous.Sections {
         /// </summary>
         void CheckPurchaseButton() {
             if (!Guide.IsTrialMode && !purchaseButtonRemoved) {
-                Control d = Layout.GetControl(UnlockButton);
+                Control button = Layout.GetControl(UnlockButton);
                 // The button may already be absent from the layout, but the flag is still set so
                 // the lookup is not retried.
-                if (d != null) {
+                if (button != null) {
                     UnRegisterButtonEvent(UnlockButton, PurchaseButtonClick);
                     Layout.Remove(UnlockButton);
                 }

@@ -183,11 +183,11 @@ namespace Inflamous.Sections
             // is detached first.
             if (!Guide.IsTrialMode && !purchaseButtonRemoved)
             {
-                var r = pauseLayout.GetControl(UnlockButton);
-                if (r is Button)
+                var control = pauseLayout.GetControl(UnlockButton);
+                if (control is Button)
                 {
-                    var b = r as Button;
-                    b.OnInteraction -= PurchaseButtonClick;
+                    var button = control as Button;
+                    button.OnInteraction -= PurchaseButtonClick;
                     pauseLayout.Remove(UnlockButton);
                 }
                 // Set even when the control is missing so the lookup is not repeated every frame.

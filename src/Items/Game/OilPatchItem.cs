@@ -22,25 +22,25 @@ namespace Inflamous.Items.Game
         ParticleSystem burnParticles;
         SimpleAudio fireAudio;
 
-        Rectangle r;
+        Rectangle decal;
 
         public OilPatchItem(Logic.OilPatch oilPatch)
             : base()
         {
             this.oilPatch = oilPatch;
 
-            r = new Rectangle(Quasar.Textures.TextureManager.Textures["oil"], Vector2.One);
-            r.Mesh.Shader = Quasar.Shaders.ShaderManager.Shaders["SimpleMultiply"];
-            r.Mesh.FirstMaterial.SetForcedAlpha(true);
+            decal = new Rectangle(Quasar.Textures.TextureManager.Textures["oil"], Vector2.One);
+            decal.Mesh.Shader = Quasar.Shaders.ShaderManager.Shaders["SimpleMultiply"];
+            decal.Mesh.FirstMaterial.SetForcedAlpha(true);
 
             // Tips the quad flat onto the ground, then spins it by a random angle around its own
             // normal so patches don't all look identical.
-            r.Transform.Rotation = Quaternion.CreateFromAxisAngle(Vector3.UnitX, -MathHelper.PiOver2) * 
+            decal.Transform.Rotation = Quaternion.CreateFromAxisAngle(Vector3.UnitX, -MathHelper.PiOver2) * 
                 Quaternion.CreateFromAxisAngle(Vector3.UnitZ, Quasar.Global.GameMath.Random.NextFloat(0, MathHelper.TwoPi));
             // Lifted slightly above the floor to avoid z-fighting with the ground.
-            r.Transform.Translation = new Vector3(0f, 0.1f, 0f);
+            decal.Transform.Translation = new Vector3(0f, 0.1f, 0f);
 
-            addChild(r);
+            addChild(decal);
 
             particles = ParticleSystem.Load("PuddleBubble");
             addChild(particles);
@@ -73,19 +73,19 @@ namespace Inflamous.Items.Game
             {
                 particles.EnableEmitters = false;
                 burnParticles.EnableEmitters = true;
-                r.Visible = true;
+                decal.Visible = true;
             }
             else if (!oilPatch.IsBurnt)
             {
                 particles.EnableEmitters = true;
                 burnParticles.EnableEmitters = false;
-                r.Visible = true;
+                decal.Visible = true;
             }
             else
             {
                 particles.EnableEmitters = false;
                 burnParticles.EnableEmitters = false;
-                r.Visible = false;
+                decal.Visible = false;
             }
         }
     }

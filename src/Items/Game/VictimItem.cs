@@ -28,13 +28,13 @@ namespace Inflamous.Items.Game {
 
             // Flat blob shadow, laid onto the ground by a quarter turn about X and lifted 0.1 to
             // sit just above it.
-            Quasar.Items._2D.Rectangle r = new Quasar.Items._2D.Rectangle(TextureManager.Textures["blobShadow"], new Vector2(1));
-            r.Mesh.Shader = ShaderManager.Shaders["SimpleMultiply"];
-            r.Mesh.FirstMaterial.SetForcedAlpha(true);
-            r.Alpha = 0.5f;
-            r.Transform.Rotation = Quaternion.CreateFromAxisAngle(Vector3.UnitX, -MathHelper.PiOver2);
-            r.Transform.Translation = new Vector3(0, 0.1f, 0);
-            addChild(r);
+            Quasar.Items._2D.Rectangle shadow = new Quasar.Items._2D.Rectangle(TextureManager.Textures["blobShadow"], new Vector2(1));
+            shadow.Mesh.Shader = ShaderManager.Shaders["SimpleMultiply"];
+            shadow.Mesh.FirstMaterial.SetForcedAlpha(true);
+            shadow.Alpha = 0.5f;
+            shadow.Transform.Rotation = Quaternion.CreateFromAxisAngle(Vector3.UnitX, -MathHelper.PiOver2);
+            shadow.Transform.Translation = new Vector3(0, 0.1f, 0);
+            addChild(shadow);
 
             mesh = SkinnedMesh.LoadSkinnedMesh("Blobby/BlobbyMesh");
             mesh.SetTimeScale(1.1f);
@@ -69,11 +69,11 @@ namespace Inflamous.Items.Game {
 
             mesh.Diffuse = Vector3.One;
 
-            RenderItem i = new RenderItem(mesh);
-            i.Transform.Scale = new Vector3(0.2f);
-            i.Transform.Rotation = Quaternion.CreateFromAxisAngle(Vector3.Up, -MathHelper.PiOver2);
+            RenderItem body = new RenderItem(mesh);
+            body.Transform.Scale = new Vector3(0.2f);
+            body.Transform.Rotation = Quaternion.CreateFromAxisAngle(Vector3.Up, -MathHelper.PiOver2);
 
-            addChild(i);
+            addChild(body);
 
             rotation = -MathHelper.PiOver2;
             Transform.Rotation = Quaternion.CreateFromAxisAngle(Vector3.Up, rotation);

@@ -225,9 +225,9 @@ namespace Inflamous.Template.Controls
 
         public GroupControl ParseXml(XElement xe, Layout layout)
         {
-            LeveledHighScores nv = new LeveledHighScores(layout);
-            nv.parseXml(xe);
-            return nv;
+            LeveledHighScores highScores = new LeveledHighScores(layout);
+            highScores.parseXml(xe);
+            return highScores;
         }
     }
 }

@@ -122,7 +122,7 @@ namespace Inflamous.Template.Controls
             base.DoUpdate();
         }
 
-        private void UpdateData(int levelNumber)
+        private void UpdateData(int option)
         {
             // get the list from scoring system
 

@@ -153,10 +153,10 @@ namespace Inflamous.Template.Controls
 
         public GroupControl ParseXml(XElement xe, Layout layout)
         {
-            StageSelect text = new StageSelect(layout);
-            text.parseXml(xe);
+            StageSelect stageSelect = new StageSelect(layout);
+            stageSelect.parseXml(xe);
 
-            return text;
+            return stageSelect;
         }
     }
 }

@@ -113,13 +113,13 @@ namespace Inflamous.Template.Controls
             uint pos = 0;
             int bestp2p = -1;
             Highscore bestp2pEntry = null;
-            bool allsigned = true;
+            bool noneSignedIn = true;
             foreach (PlayerIndex pi in GameManager.CurrentConfig.PlayerIndices)
             {
-                // allsigned is cleared as soon as IsSignedIn returns true for any player index,
+                // noneSignedIn is cleared as soon as IsSignedIn returns true for any player index,
                 // and it decides which message is shown when no entry is found.
                 if (Quasar.GameUtils.Player.Player.IsSignedIn(pi))
-                    allsigned = false;
+                    noneSignedIn = false;
                 // pos is filled through ref, so it is only read when an entry comes back.
                 Highscore hs = GameP2PScoreManager.Instance.BestEntry(pi, levelNumber, ref pos);
                 if (hs != null)
@@ -150,7 +150,7 @@ namespace Inflamous.Template.Controls
             else
             {
                 // With no score, every score label is blanked and only the message box is shown.
-                notPlayedYetMesh.Text = (allsigned ? LanguageManager.Texts["NOT_SIGNED_IN"] :
+                notPlayedYetMesh.Text = (noneSignedIn ? LanguageManager.Texts["NOT_SIGNED_IN"] :
                     LanguageManager.Texts["NOT_PLAYED_YET"]);
                 scoreMesh.Text = "";
                 scoreTitleMesh.Text = "";

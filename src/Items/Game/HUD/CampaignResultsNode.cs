@@ -25,10 +25,9 @@ namespace Inflamous.Items.Game.HUD
     class CampaignResultsNode : Element
     {
         /// <summary>
-        /// The parameter carries whichever finish action was chosen (Continue, Retry or Exit), not
-        /// only retry.
+        /// The parameter carries whichever finish action was chosen: Continue, Retry or Exit.
         /// </summary>
-        public delegate void FinishConfirmation(HUDScene.EFinishAction retry);
+        public delegate void FinishConfirmation(HUDScene.EFinishAction action);
         public event FinishConfirmation OnConfirm;
 
         TextMesh elapsedTime;
