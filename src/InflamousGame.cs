@@ -25,8 +25,8 @@ namespace Inflamous
     static class ExtendedGameState
     {
         /// <summary>
-        /// Values start at 5, so the numbers below appear to be taken by the base game's states;
-        /// the states 0, 1 and 2 used elsewhere in this class fall in that range.
+        /// Values start at 5, as the numbers below belong to the base game's states; the states
+        /// 0, 1 and 2 used elsewhere in this class fall in that range.
         /// </summary>
         public const int Playing = 5;
         public const int Loading = 6;
@@ -286,8 +286,6 @@ namespace Inflamous
         /// </summary>
         protected override void PreloadThings()
         {
-            // GUI textures and layouts come first, probably because the loading screen itself
-            // needs them.
             preloadAssetDir<Texture>("Textures/GUI/");
             preloadAssetDir<XmlSource>("Layouts/");
             preloadAssetDir<Texture>("Textures/");
@@ -331,7 +329,6 @@ namespace Inflamous
                 // engine is running; the pass keeps that size even if the buffer changes later.
                 if (aaPass == null)
                 {
-                    // The second argument, 4, is passed to the pass as given.
                     aaPass = new AntialiasRenderPass(Quasar.Global.Engine.BackBufferSize, 4);
                 }
 

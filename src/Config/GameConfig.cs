@@ -87,8 +87,8 @@ namespace Inflamous.Config
 
 
 		/// <summary>
-		/// Copies the live settings into the config items; presumably called before writing, so the
-		/// file matches current state.
+		/// Copies the live settings into the config items; called before writing, so the file
+		/// matches current state.
 		/// </summary>
 		protected override void Gather()
 		{

@@ -168,8 +168,8 @@ namespace Inflamous.Scenes
             explodeDecal.Mesh.FirstMaterial.SetForcedAlpha(true);
             explodeDecal.Alpha = 0.8f;
             explodeDecal.Transform.Rotation = Microsoft.Xna.Framework.Quaternion.CreateFromAxisAngle(Microsoft.Xna.Framework.Vector3.UnitX, -Microsoft.Xna.Framework.MathHelper.PiOver2);
-            // Parks the decal at height -10, presumably off view, until Player_OnExplode moves it
-            // to the player.
+            // Parks the decal out of view at height -10 until Player_OnExplode moves it to the
+            // player.
             explodeDecal.Transform.Translation = new Microsoft.Xna.Framework.Vector3(0, -5 * 2, 0);
             Add(explodeDecal);
 

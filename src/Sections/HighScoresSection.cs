@@ -57,8 +57,8 @@ namespace Inflamous.Sections {
             for (int i = 0; i < Logic.Mode.Campaign.CampaignGameData.REAL_STAGE_COUNT; i++)
                 levels.addOption(i + 1, string.Format("{0} / {1}", GameMath.IntToString(i + 1), GameMath.IntToString(Logic.Mode.Campaign.CampaignGameData.REAL_STAGE_COUNT)));
 
-            // CurrentOption is set to 1 after filling; check whether it names the first level by
-            // value or by index.
+            // CurrentOption is set to 1 after filling; it is an option value, so level 1 is
+            // selected.
             levels.CurrentOption = 1;
         }
 

@@ -8,9 +8,6 @@ namespace Inflamous.Logic.Mode
     {
         // Campaign
         CampaignSolo,
-        /// <summary>
-        /// The trailing comma is allowed in C# and makes it easy to add further modes.
-        /// </summary>
         CampaignCoop,
     }
 }

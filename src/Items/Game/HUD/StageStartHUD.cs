@@ -46,8 +46,8 @@ namespace Inflamous.Items.Game.HUD {
                 tipText = new TextBoxMesh(Quasar.GameUtils.Template.GameTemplate.StandardFont, new TextBoxDrawProperties(HorizontalAlignment.Center, new Vector2(Camera2D.PseudoBackBufferWidth * 0.7f, Camera2D.PseudoBackBufferHeight * 0.2f),
                     1.0F, VerticalAlignment.Upper,
                     new Vector2(0, -Camera2D.PseudoBackBufferHeight * 0.1f - 100)), 256, false);
-                // The level number forms the text key, for example level 3 reads "CAMPAIGN_3_TIP"
-                // if UIntToString gives plain digits.
+                // The level number forms the text key, for example level 3 reads
+                // "CAMPAIGN_3_TIP".
                 tipText.Text = LanguageManager.Texts["CAMPAIGN_" + GameMath.UIntToString(gameData.CurrentLevel) + "_TIP"];
 
                 addMesh(tipText);
