@@ -46,8 +46,6 @@ namespace Inflamous.Template.Controls
         {
             get
             {
-                this.options.IndexOfKey(this.currentOption);
-
                 switch ((GameMode)GameManager.GameMode)
                 {
                     case GameMode.CampaignSolo:
@@ -72,8 +70,6 @@ namespace Inflamous.Template.Controls
         {
             get
             {
-                this.options.IndexOfKey(this.currentOption);
-
                 switch ((GameMode) GameManager.GameMode)
                 {
                     case GameMode.CampaignSolo:

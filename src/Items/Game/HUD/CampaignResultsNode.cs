@@ -247,7 +247,7 @@ namespace Inflamous.Items.Game.HUD
                 // delay showing the score chart
                 long totalTime = Timer.DefaultTimer.TotalTime;
                 // 4000 ms between Show and the chart, legend and input becoming active.
-                const uint DelayShowScores = 2 * 2 * 1000;
+                const uint DelayShowScores = HUDScene.GameEndLingerTime;
 
                 if (totalTime - showTime > DelayShowScores)
                 {
