@@ -44,7 +44,7 @@ namespace Inflamous.Logic
         {
             this.stage = stage;
             // The first toggle comes 2400 to 5600 timer units after construction.
-            nextStatusChange = this.stage.Timer.TotalTime + ((long)(GameGlobals.SprinklerOnDuration * GameMath.Random.NextFloat(0.6f, 1.4f)));
+            nextStatusChange = this.stage.Timer.TotalTime + ((long)(GameGlobals.SprinklerOnDuration * GameMath.Random.NextFloat(1 - GameGlobals.SprinklerRandomTimeRange, 1 + GameGlobals.SprinklerRandomTimeRange)));
         }
 
         public Stage Stage
@@ -125,7 +125,7 @@ namespace Inflamous.Logic
             enabled = !enabled;
             // After turning on, the sprinkler stays on for 2400 to 5600 units; after turning off,
             // it stays off for 4800 to 11200.
-            nextStatusChange = this.stage.Timer.TotalTime + ((long)((enabled ? GameGlobals.SprinklerOnDuration : GameGlobals.SprinklerOffDuration) * GameMath.Random.NextFloat(0.6f, 1.4f)));
+            nextStatusChange = this.stage.Timer.TotalTime + ((long)((enabled ? GameGlobals.SprinklerOnDuration : GameGlobals.SprinklerOffDuration) * GameMath.Random.NextFloat(1 - GameGlobals.SprinklerRandomTimeRange, 1 + GameGlobals.SprinklerRandomTimeRange)));
         }
 
         public void Update()

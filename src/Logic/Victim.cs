@@ -407,8 +407,8 @@ namespace Inflamous.Logic
 							awayMovement.Normalize();
 							// Spacing repulsion starts inside 0.6 units but is scaled over 0.75,
 							// so it never fully fades to zero. At 0.3 units the weight is 0.6.
-							if (awayDist <= 0.6f)
-								lastFlockDir -= awayMovement * (1f - awayDist / 0.75f);
+							if (awayDist <= GameGlobals.VictimFlockDistance * GameGlobals.VictimSeparationTolerance)
+								lastFlockDir -= awayMovement * (1f - awayDist / GameGlobals.VictimFlockDistance);
 						} 
 						else // not fireman, on fire victim
 						{
