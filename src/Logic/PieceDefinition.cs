@@ -48,7 +48,7 @@ namespace Inflamous.Logic
         {
             PieceDefinition p = new PieceDefinition(xe.GetXMLAttribute("name"));
             // The prefix is added here, so the XML gives only the model name relative to Pieces/.
-            p.model = "Pieces/" + xe.GetXMLAttribute("model");
+            p.model = PieceDefinitionManager.PIECES_DIR + xe.GetXMLAttribute("model");
             p.vertices = xe.ParseXMLVector2ListAttribute("vertices");
             p.shootThrough = xe.ParseXMLBoolAttribute("shootThrough");
 
